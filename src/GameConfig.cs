@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds ItemConfig as its singleton type, not GameConfig.
+/// </summary>
+public class GameConfig : SingletonScriptableObject<ItemConfig>
+{
+}
