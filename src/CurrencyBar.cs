@@ -67,7 +67,7 @@ public class CurrencyBar : ResourceBar2 {
         _animSequence.Pause();
     }
     
-    public override void Construct( int resourceCount, Callback onClick ) {
+    public override void Construct( int resourceCount, Callback onClick = null ) {
         base.Construct( resourceCount, onClick );
         _plusIcon.SetActive( onClick != null );
     }

@@ -88,7 +88,7 @@ public class FireBullet : MonoBehaviour
             EffectManager.PlaySpecicalSkill(_player.Config.FireBulletEffectPrefab, transform);
 
             BulletManager.CreatePlayerBullet(_player.Config.SkillBulletPrefab, _player, _end + BulletManager.OffsetFireBullet,
-                HDirection.None, _player.Config.SpecialSkillDamageEffect, false, false, ignorePlatform: true);
+                HDirection.None, _player.Config.SpecialSkillDamageEffect, false, false);
 
             Destroy(gameObject);
         }, true);
@@ -104,7 +104,7 @@ public class FireBullet : MonoBehaviour
             EffectManager.PlaySpecicalSkill(_player.Config.FireBulletEffectPrefab, transform);
 
             BulletManager.CreatePlayerBullet(_player.Config.SkillBulletPrefab, _player, _target.transform.position + BulletManager.OffsetFireBullet,
-				HDirection.None, _player.Config.AttackDamagePrefab, false, false, ignorePlatform: true);
+				HDirection.None, _player.Config.AttackDamagePrefab, false, false);
 
             Destroy(gameObject);
         }

@@ -1,4 +1,3 @@
-using SpriteHelpers;
 using UnityEngine;
 
 /// <summary>

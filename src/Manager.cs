@@ -643,7 +643,7 @@ public class Manager : Singleton<Manager>
         {
             // Picks the pack for the shortfall, e.g. 500 needed with 200 owned looks for 300; the
             // default of 0 gives a negative shortfall.
-            SimpleSingleton<ShopManager>.Instance.FocusMisc(ShopManager.ShopMisc.Group.Coin, ShopManager.ShopMisc.GetRightPackIndex(buyValue - GamePrefs.Coin, ShopManager.ShopMisc.Group.Coin));
+            SimpleSingleton<ShopManager>.Instance.FocusMisc(ShopMisc.Group.Coin, ShopManager.ShopMisc.GetRightPackIndex(buyValue - GamePrefs.Coin, ShopMisc.Group.Coin));
         }
     }
 
@@ -651,7 +651,7 @@ public class Manager : Singleton<Manager>
     {
         if (SimpleSingleton<ShopManager>.Instance != null)
         {
-            SimpleSingleton<ShopManager>.Instance.FocusMisc(ShopManager.ShopMisc.Group.Gem, ShopManager.ShopMisc.GetRightPackIndex(buyValue - GamePrefs.Gem, ShopManager.ShopMisc.Group.Gem));
+            SimpleSingleton<ShopManager>.Instance.FocusMisc(ShopMisc.Group.Gem, ShopManager.ShopMisc.GetRightPackIndex(buyValue - GamePrefs.Gem, ShopMisc.Group.Gem));
         }
     }
 
@@ -671,7 +671,7 @@ public class Manager : Singleton<Manager>
         if (SimpleSingleton<ShopManager>.Instance == null)
             return;
 
-        SimpleSingleton<ShopManager>.Instance.FocusMisc(ShopManager.ShopMisc.Group.Star, 0);
+        SimpleSingleton<ShopManager>.Instance.FocusMisc(ShopMisc.Group.Star, 0);
     }
 
     public static void CancelTouches()

@@ -9,7 +9,7 @@ using UnityEngine;
 public enum MissionAction { Defeat, Collect, Skill, Discover, Misc }
 
 public enum DefeatTarget { None, Monkey, Puss, Fox, RedBull, Bird, Rhino, Gorilla, Cat, RhinoKnight, Snail, Worm, Egg, Chicken }
-public enum CollectionTarget { None, Hp, Star, Gem, Mana, Gun }
+public enum CollectionTarget { None, Hp, Star, Gem, Mana, Gun, Coin }
 public enum SkillTarget { None, AirAttackDoubleHit, DoubleJumpAttack, HoldThrow, SpecialSkill, Shoot }
 public enum DiscoveryTarget { None, SecretArea, SecretItem }
 public enum MiscTarget { RateGame, LikeFacebook, GetDailyReward, UpgradeSkill, UseBooster, HitCheckpoint }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Defines;
 
 /*
  * How to add new Permanent item

@@ -965,7 +965,7 @@ public class PreviewManager : MonoBehaviour
             {
                 // The explosion is created with the second argument set only when the prefab lacks
                 // AutoDestroy.
-                var obj = explodeFX.Create(_effectRoot, explodeFX.GetComponent<AutoDestroy>() == null).transform;
+                var obj = explodeFX.Create(_effectRoot, explodeFX.GetComponent<AutoDestroyBehaviour>() == null).transform;
                 obj.localPosition = bulletTransform.localPosition;
                 SetObjectInsideMask(obj.gameObject);
 
@@ -1674,7 +1674,7 @@ public class PreviewManager : MonoBehaviour
             .SetEase(Ease.Linear)
             .OnComplete(() =>
             {
-                var obj = explodeFX.Create(_effectRoot, explodeFX.GetComponent<AutoDestroy>() == null).transform;
+                var obj = explodeFX.Create(_effectRoot, explodeFX.GetComponent<AutoDestroyBehaviour>() == null).transform;
                 obj.position = bulletTransform.position;
                 SetObjectInsideMask(obj.gameObject);
                 Destroy(bulletTransform.gameObject);

@@ -96,12 +96,12 @@ public class ShopInGamePopup : PopupBehaviour
         if (value > 0)
         {
             Transform shopText = SingletonScriptableObject<PrefabFactory>.Instance.ShopValueText
-                .CreateLocal(image.transform);
+                .CreateLocal(image.transform).transform;
             shopText.GetComponent<Text>().text = value.ToString();
         }
 
         Transform shopButton =
-            SingletonScriptableObject<PrefabFactory>.Instance.ShopBuyButton.CreateLocal(product.GetChild(1));
+            SingletonScriptableObject<PrefabFactory>.Instance.ShopBuyButton.CreateLocal(product.GetChild(1)).transform;
         shopButton.GetComponent<ShopBuyButton>().Init(buyData, onBuy);
 
         return product;
@@ -123,7 +123,7 @@ public class ShopInGamePopup : PopupBehaviour
         Destroy(_hpProductTransform.GetChild(1).GetChild(0).gameObject);
 
         Transform shopSoldOut =
-            SingletonScriptableObject<PrefabFactory>.Instance.ShopInGameSoldOut.CreateLocal(_hpProductTransform.GetChild(1));
+            SingletonScriptableObject<PrefabFactory>.Instance.ShopInGameSoldOut.CreateLocal(_hpProductTransform.GetChild(1)).transform;
         shopSoldOut.GetComponentInChildren<Text>().text = SoldOutString;
     }
 
@@ -141,7 +141,7 @@ public class ShopInGamePopup : PopupBehaviour
         Destroy(_manaProductTransform.GetChild(1).GetChild(0).gameObject);
 
         Transform shopSoldOut =
-            SingletonScriptableObject<PrefabFactory>.Instance.ShopInGameSoldOut.CreateLocal(_manaProductTransform.GetChild(1));
+            SingletonScriptableObject<PrefabFactory>.Instance.ShopInGameSoldOut.CreateLocal(_manaProductTransform.GetChild(1)).transform;
         shopSoldOut.GetComponentInChildren<Text>().text = SoldOutString;
     }
 
@@ -164,7 +164,7 @@ public class ShopInGamePopup : PopupBehaviour
         Destroy(_adsProductTransform.GetChild(1).GetChild(0).gameObject);
 
         Transform shopSoldOut =
-            SingletonScriptableObject<PrefabFactory>.Instance.ShopInGameSoldOut.CreateLocal(_adsProductTransform.GetChild(1));
+            SingletonScriptableObject<PrefabFactory>.Instance.ShopInGameSoldOut.CreateLocal(_adsProductTransform.GetChild(1)).transform;
         shopSoldOut.GetComponentInChildren<Text>().text = SoldOutString;
     }
 

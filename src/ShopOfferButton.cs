@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Rendering;
 using DG.Tweening.Core;
-using Defines;
 
 /// <summary>
 /// Shows one timed offer at a time. Hard offers are shown in index order until HardOfferIndex

@@ -384,7 +384,7 @@ public class StageMenu : PopupBehaviour
 		{
 			return;
 		}
-		AdsManager.ShowRewardedVideo(delegate
+		AdsManager.ShowRewardedVideo(delegate()
 		{
 			this.ContinueGame();
 			// Setting the flag after the ad lowers the cost of the next continue and hides the ad

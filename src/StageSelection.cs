@@ -392,7 +392,7 @@ public class StageSelection : SceneBehaviour, IKeyEventListener {
         _cacheLevel++;
 
         _levelUpBG = SingletonScriptableObject<PrefabFactory>.Instance.RepeatBG.Create(GameManager.MainCanvas.transform, false);
-        _levelUpBG.GetComponent<RepeatBackground>().FadeIn();
+        _levelUpBG.GetComponent<RepeatBackground>().FadeIn(0.5f);
 
         for (int i = _cacheLevel; i <= level; i++) {
             _cacheLevelUpCoin += SingletonScriptableObject<PlayerLevelConfig>.Instance.GetLevelData(i).BonusCoin;

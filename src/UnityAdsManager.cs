@@ -16,7 +16,7 @@ public class UnityAdsManager : BaseAdsManager
 		Advertisement.Initialize(Configs.UnityGameID, testMode);
 		Advertisement.Banner.Load(Configs.UnityBannerID);
 
-		_admobManager = new AdmobManager(mediationMode: false, homeMode: false, lobbyMode: true);
+		_admobManager = new AdmobManager(videoOn: false, interOn: false, bannerOn: true);
 	}
 
 	public override bool IsVideoLoaded

@@ -117,7 +117,7 @@ namespace Cydavia.Entity.PC
             {
                 if (isLastHit)
                     _player.PlayShake();
-                Missions.MissionManager.OnPlayerAttack(skillTarget > 1 ? SkillTarget.AllHit : SkillTarget.AirAttack);
+                Missions.MissionManager.OnPlayerAttack(skillTarget > 1 ? Missions.SkillTarget.AllHit : Missions.SkillTarget.AirAttack);
             }
             // Hiding the collider right away keeps one strike from registering more than once.
             SetShowColliderAndEffect(false);

@@ -73,7 +73,7 @@ namespace Cydavia.Entity.PC
             if (!_isFired && _time >= _bulletTime)
             {
                 _isFired = true;
-                Missions.MissionManager.OnPlayerAttack(SkillTarget.SpecialSkill);
+                Missions.MissionManager.OnPlayerAttack(Missions.SkillTarget.SpecialSkill);
                 if (HasShake)
                     _player.PlayDownShake();
 

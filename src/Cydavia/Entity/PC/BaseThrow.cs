@@ -96,7 +96,7 @@ namespace Cydavia.Entity.PC
 
         protected virtual void OnThrow()
         {
-            Missions.MissionManager.OnPlayerAttack(SkillTarget.HoldThrow);
+            Missions.MissionManager.OnPlayerAttack(Missions.SkillTarget.HoldThrow);
         }
 
         /// <summary>

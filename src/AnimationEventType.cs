@@ -1,0 +1,5 @@
+public enum AnimationEventType
+{
+    ClexReverseAttack,
+    ClexFinishAttack
+}

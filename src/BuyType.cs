@@ -1,0 +1,8 @@
+public enum BuyType
+{
+    Free,
+    Coin,
+    Gem,
+    Video,
+    IAP
+}

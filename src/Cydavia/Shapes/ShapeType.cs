@@ -1,0 +1,8 @@
+namespace Cydavia.Shapes
+{
+    public enum ShapeType
+    {
+        Line,
+        Rectangle
+    }
+}

@@ -1,0 +1,6 @@
+public enum DoubleJumpType
+{
+    None,
+    Normal,
+    Attack
+}

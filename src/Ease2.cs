@@ -1,0 +1,4 @@
+public enum Ease2
+{
+    Linear
+}

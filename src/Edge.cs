@@ -1,0 +1,7 @@
+public enum Edge
+{
+    Left,
+    Right,
+    Top,
+    Bottom
+}

@@ -1,0 +1,6 @@
+public enum EnemyAppearType
+{
+    Run,
+    Fall,
+    Effect
+}

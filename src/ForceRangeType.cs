@@ -1,0 +1,6 @@
+public enum ForceRangeType
+{
+    Small,
+    Normal,
+    Large
+}

@@ -1,0 +1,7 @@
+public enum GorillaAction
+{
+    ChangePosition,
+    SummonMinion,
+    SummonRock,
+    ThrowBoomerang
+}

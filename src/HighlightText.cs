@@ -1,0 +1,7 @@
+public enum HighlightText
+{
+    Fight,
+    FinalWave,
+    SecretArea,
+    StageClear
+}

@@ -1,0 +1,6 @@
+public interface IActiveListener
+{
+    void OnActive();
+
+    void OnDeactive();
+}

@@ -1,0 +1,6 @@
+public interface IPlayerSkillListener
+{
+    void OnPlayerSkillStart();
+
+    void OnPlayerSkillFinished();
+}

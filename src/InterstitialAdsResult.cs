@@ -1,0 +1,5 @@
+public enum InterstitialAdsResult
+{
+    Closed,
+    NotReady
+}

@@ -1,0 +1,9 @@
+public enum ItemType
+{
+    None,
+    Coin,
+    Gem,
+    Hp,
+    Mana,
+    Gun
+}

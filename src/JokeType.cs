@@ -1,0 +1,5 @@
+public enum JokeType
+{
+    All,
+    Move
+}

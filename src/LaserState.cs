@@ -1,0 +1,6 @@
+public enum LaserState
+{
+    On,
+    Off,
+    Auto
+}

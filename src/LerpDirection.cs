@@ -1,0 +1,5 @@
+public enum LerpDirection
+{
+    Forward,
+    PingPongLoop
+}

@@ -1,0 +1,5 @@
+public enum LinearDirection
+{
+    Left,
+    Right
+}

@@ -1,0 +1,7 @@
+public enum MapTriggerType
+{
+    AreaStarted,
+    AreaFinished,
+    WaveStarted,
+    WaveFinished
+}

@@ -1,0 +1,6 @@
+public enum MissionChestState
+{
+    Locked,
+    Progressing,
+    Ready
+}

@@ -1,0 +1,7 @@
+public enum MoveActiveType
+{
+    Always,
+    Stand,
+    Time,
+    Trigger
+}

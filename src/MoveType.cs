@@ -1,0 +1,6 @@
+public enum MoveType
+{
+    Horizontal,
+    Vertical,
+    Diagonal
+}

@@ -1,0 +1,10 @@
+public enum NotificationText
+{
+    FullGun,
+    FullHp,
+    FullMana,
+    Locked,
+    NotReady,
+    Saved,
+    SecretItem
+}

@@ -1,0 +1,8 @@
+public enum ObjectType
+{
+    None,
+    Player,
+    Enemy,
+    Obstacle,
+    Door
+}

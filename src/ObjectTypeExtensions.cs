@@ -1,0 +1,7 @@
+public static class ObjectTypeExtensions
+{
+    public static bool IsPlayer(this ObjectType type)
+    {
+        return type == ObjectType.Player;
+    }
+}

@@ -1,0 +1,9 @@
+public enum PlaneType
+{
+    None,
+    Left,
+    Center,
+    Right,
+    LeftRight,
+    All
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Flags]
+public enum PlayerFlag
+{
+    None = 0,
+    IgnoreLandingPlatform = 1
+}

@@ -1,0 +1,23 @@
+public enum PlayerState
+{
+    None,
+    Stand,
+    Run,
+    AutoRun,
+    JumpUp,
+    JumpDown,
+    Fall,
+    FallDown,
+    AirAttack,
+    AirBackward,
+    GroundAttack,
+    GroundShooting,
+    RunAttack,
+    Skill,
+    Throw,
+    Grab,
+    Defend,
+    Slip,
+    Stun,
+    Die
+}

@@ -1,0 +1,8 @@
+public enum PointerType
+{
+    Down,
+    Up,
+    Enter,
+    Exit,
+    Cancel
+}

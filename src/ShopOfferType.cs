@@ -1,0 +1,13 @@
+public enum ShopOfferType
+{
+    Coin,
+    Gem,
+    Star,
+    Hero,
+    Zone,
+    CostumeCombo,
+    DamageBooster,
+    ManaBooster,
+    ShieldBooster,
+    Permanent
+}

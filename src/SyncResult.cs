@@ -1,0 +1,5 @@
+public enum SyncResult
+{
+    None,
+    UnknownVersion
+}

@@ -1,0 +1,6 @@
+public enum TriggerActionType
+{
+    Active,
+    Deactive,
+    Destroy
+}

@@ -1,0 +1,8 @@
+public enum TriggerType
+{
+    None,
+    EnableControl,
+    Fight,
+    SecretArea,
+    SecretItem
+}

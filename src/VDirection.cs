@@ -1,0 +1,5 @@
+public enum VDirection
+{
+    Up,
+    Down
+}

@@ -1,0 +1,6 @@
+public enum VideoAdsResult
+{
+    Rewarded,
+    Canceled,
+    NotReady
+}

@@ -1,0 +1,6 @@
+public enum WaveCondition
+{
+    Immediate,
+    Trigger,
+    Follow
+}

@@ -1,0 +1,22 @@
+// Stands in for Unity's UnityEngine.EventSystems.UIBehaviour: the base of the UI components.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void OnEnable()
+        {
+        }
+
+        protected virtual void OnDisable()
+        {
+        }
+
+        /// <summary>
+        /// Enabled and on an active object.
+        /// </summary>
+        public virtual bool IsActive()
+        {
+            return enabled && gameObject.activeInHierarchy;
+        }
+    }
+}

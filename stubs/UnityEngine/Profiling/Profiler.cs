@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.Profiling.Profiler: no profiler is attached, so samples are not recorded.
+namespace UnityEngine.Profiling
+{
+    public static class Profiler
+    {
+        public static void BeginSample(string name)
+        {
+        }
+
+        public static void EndSample()
+        {
+        }
+    }
+}

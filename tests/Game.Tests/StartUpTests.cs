@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>J1: the Loading scene preloads the data, starts the services, loads the save and routes.</summary>
+public class StartUpTests : GameTest
+{
+    private static string Launch()
+    {
+        Restart("Loading");
+        Program.BuildLoadingScene();
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name != "Loading", 60f));
+        return SceneManager.GetActiveScene().name;
+    }
+
+    [Fact]
+    public void FirstLaunchOpensTheStoryThenTheFirstStageWhileTheShopIsLocked()
+    {
+        Assert.Equal(Constants.Story, Launch());
+        Assert.False(GamePrefs.FirstTime);
+        Assert.NotNull(SingletonScriptableObject<ZoneConfig>.Instance);
+
+        Assert.Equal("Stage1_1", Launch());
+        Assert.Equal(2, PlayerPrefs.GetInt("LoadCount"));
+    }
+}
