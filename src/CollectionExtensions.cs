@@ -10,15 +10,12 @@ public static class CollectionExtensions
     #region Arrays
 
     /// <summary>
-    /// The element at index, or default when the array is null or the index is out of range.
+    /// The element at index clamped into the array (callers read level 0 and the level past the
+    /// last as the first and last entries); default only for a null or empty array.
     /// </summary>
     public static T Get<T>(this T[] array, int index)
     {
-        if (array == null || index < 0 || index >= array.Length)
-        {
-            return default(T);
-        }
-        return array[index];
+        return HardGet(array, index);
     }
 
     /// <summary>

@@ -50,13 +50,13 @@ public class GameData
     private IntController _specialSkillLevel = new IntController("c7", GamePrefs.SkillLockLevel);
     private IntController _shootingAttackLevel = new IntController("c8", GamePrefs.SkillLockLevel);
     private IntController _runAttackLevel = new IntController("c81", GamePrefs.SkillLockLevel);
-    private IntController _skillNotificationFlags = new IntController("e18", 0);
-    private IntController _skillUnlockNewsFlags = new IntController("e19", 0);
+    private IntController _skillNotificationFlags = new IntController("e18", 0, SyncFlags);
+    private IntController _skillUnlockNewsFlags = new IntController("e19", 0, SyncFlags);
 
     private IntController _currentHat = new IntController("c9", 0, SyncLatest<int>);
     private IntController _currentShirt = new IntController("c10", 0, SyncLatest<int>);
     private IntController _playerType = new IntController("c11", 0);
-    private IntController _characterTypeFlags = new IntController("e20", 0);
+    private IntController _characterTypeFlags = new IntController("e20", 0, SyncFlags);
 
     private BoolController _soundEnabled = new BoolController("g1", true, SyncLatest<bool>);
     private BoolController _musicEnabled = new BoolController("g2", true, SyncLatest<bool>);

@@ -1,5 +1,4 @@
 using System;
-using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -44,7 +43,7 @@ public static class Helper
 
     public static bool IsOnline()
     {
-        return NetworkInterface.GetIsNetworkAvailable();
+        return Application.internetReachability != NetworkReachability.NotReachable;
     }
 
     public static bool IsTablet()

@@ -72,7 +72,7 @@ public class LevelUpPopup2 : PopupBehaviour
         //skill is not null
         if (skill != null)
         {
-            this._unlockedRoot.GetComponentInChildren<Image>().sprite = skill;
+            this._unlockedRoot.GetComponentInChildren<Image>(true).sprite = skill;
             DOVirtual.DelayedCall(delay + LevelUpPopup2.DelayUnlocked, () =>
             {
                 this._unlockedRoot.SetActive(true);

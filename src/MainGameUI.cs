@@ -515,12 +515,14 @@ public class MainGameUI : SimpleSingleton<MainGameUI>, IKeyEventListener
 
     #region Application life cycle
     /// <summary>
-    /// This runs for both pause and resume. It is skipped while an ad is showing, since the ad
-    /// itself pauses the app, and it opens the pause popup only when no other popup is open.
+    /// Going to the background opens the pause popup, so the game is still paused on return. It is
+    /// skipped while an ad is showing, since the ad itself pauses the app, and it opens the pause
+    /// popup only when no other popup is open. The resume call (also sent as the script starts,
+    /// before Start has built the bars) has nothing to do.
     /// </summary>
     void OnApplicationPause(bool isPaused)
     {
-        if (AdsManager.IsShowingAds)
+        if (!isPaused || AdsManager.IsShowingAds)
         {
             return;
         }
@@ -876,7 +878,9 @@ public class MainGameUI : SimpleSingleton<MainGameUI>, IKeyEventListener
 
         _manaBar.transform.parent.SetShow(mainPlayer.Mana > 0);
         _manaBar.Construct(mainPlayer.ManaNormalizedCount);
-        _manaBar.transform.parent.GetComponentInChildren<PlayerProgressBarDash>()
+        // The group was just hidden when the player has no mana, so the lookup includes inactive
+        // objects.
+        _manaBar.transform.parent.GetComponentInChildren<PlayerProgressBarDash>(true)
             .Construct(mainPlayer.TotalMana, Configs.ManaPerSeed);
 
         // Event to update

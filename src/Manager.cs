@@ -521,8 +521,8 @@ public class Manager : Singleton<Manager>
             // A zero cache span asks for a fresh fetch on every call instead of using a cached
             // result.
             var task = Firebase.RemoteConfig.FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-            // This continuation may run off the main thread, so the callback must not touch Unity
-            // objects.
+            // Runs on the thread that completes the fetch, at once when it is already complete:
+            // AdsManager.Init's callback starts tweens and ad objects, which belong to the main thread.
             task.ContinueWith(_task =>
             {
                 if (_task.IsCanceled || _task.IsFaulted)
@@ -541,7 +541,7 @@ public class Manager : Singleton<Manager>
                     UpdateProperties();
                     completionHandler.SafeInvoke(true);
                 }
-            });
+            }, System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously);
         }
         else
         {

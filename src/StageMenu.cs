@@ -685,7 +685,7 @@ public class StageMenu : PopupBehaviour
 			}
 			int num4 = this._checkpointData.GetAmmo(num3);
 			this._ammoRoot.SetActive(num4 > 0);
-			this._ammoRoot.GetComponentInChildren<Text>().text = string.Format(this.AmmoStringFormat, num4);
+			this._ammoRoot.GetComponentInChildren<Text>(true).text = string.Format(this.AmmoStringFormat, num4);
 		}
 		else
 		{

@@ -62,12 +62,12 @@ namespace DG.Tweening
             }
             if (complete)
             {
-                Complete();
+                DoComplete();
             }
             KillInternal();
         }
 
-        public void Complete()
+        internal void DoComplete()
         {
             if (!_active || _parent != null || _loops < 0)
             {
@@ -112,7 +112,7 @@ namespace DG.Tweening
         }
 
         /// <summary>Goes back to the start (firing onRewind if it had moved) and plays forward again.</summary>
-        public void Restart(bool includeDelay = true, float changeDelayTo = -1f)
+        internal void DoRestart(bool includeDelay = true, float changeDelayTo = -1f)
         {
             if (!_active || _parent != null)
             {
@@ -339,6 +339,30 @@ namespace DG.Tweening
 
         internal virtual void OnKilled()
         {
+        }
+    }
+
+    /// <summary>
+    /// As in DOTween, Complete is an extension that takes a null tween without throwing (a caller may
+    /// complete the tween a method returned, which can be null).
+    /// </summary>
+    public static class TweenControlExtensions
+    {
+        public static void Complete(this Tween t)
+        {
+            if (t != null)
+            {
+                t.DoComplete();
+            }
+        }
+
+        /// <summary>As in DOTween, a null tween is skipped (ShopSelectCharacter rewinds its pulse before making it).</summary>
+        public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1f)
+        {
+            if (t != null)
+            {
+                t.DoRestart(includeDelay, changeDelayTo);
+            }
         }
     }
 }

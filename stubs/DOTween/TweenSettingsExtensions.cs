@@ -106,7 +106,8 @@ namespace DG.Tweening
 
         public static T Pause<T>(this T t) where T : Tween
         {
-            t.DoPause();
+            // As in DOTween, a null tween is skipped.
+            t?.DoPause();
             return t;
         }
 

@@ -21,10 +21,20 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
+        /// <summary>The device's connection: reachable unless a test (stand-in only) sets it.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
         /// <summary>Sends OnApplicationQuit to every script; Engine's Run methods stop after it.</summary>
         public static void Quit() => Engine.Quit();
 
         /// <summary>No browser here: the address is written to the log.</summary>
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork,
     }
 }

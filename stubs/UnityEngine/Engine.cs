@@ -169,10 +169,13 @@ namespace UnityEngine
         /// Destroys every object (kept ones too) with OnDisable/OnDestroy, clears pending coroutines,
         /// invokes, destroys, loads and loaded assets, resets Time, rereads PlayerPrefs from its file,
         /// drops the SceneManager.sceneLoaded/sceneUnloaded handlers (subscribe after Reset), and
-        /// makes sceneName the active scene. Handlers of Updated and LateUpdated are kept.
+        /// makes sceneName the active scene. As in a new run, nothing is subscribed to Updated and
+        /// LateUpdated any more.
         /// </summary>
         public static void Reset(string sceneName = "")
         {
+            Updated = null;
+            LateUpdated = null;
             for (int pass = 0; pass < 10; pass++)
             {
                 List<Object> alive = new List<Object>();

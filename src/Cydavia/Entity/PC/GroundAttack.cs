@@ -85,8 +85,8 @@ namespace Cydavia.Entity.PC {
         }
 
         /// <summary>
-        /// Hit numbers start at 1; only five triggers exist, so a combo longer than five has no
-        /// trigger for its later hits.
+        /// Hit numbers start at 1; only five triggers exist, so a combo longer than five reuses the
+        /// fifth trigger for its later hits.
         /// </summary>
         public static int GetAnimationTrigger(int hit) {
             return _triggers.Get<int>(hit - 1);

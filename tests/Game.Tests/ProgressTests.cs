@@ -1,0 +1,164 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Base of J11-J15: the stage selection scene (StageSelectionSceneTest) with the popups, effects
+/// and flying icons these jobs open, each prefab holding the references its components read.
+/// </summary>
+public abstract class ProgressSceneTest : StageSelectionSceneTest
+{
+    protected override void BuildPrefabs()
+    {
+        base.BuildPrefabs();
+        SetPrefab("_keyPlusObj", Prefab("KeyPlus", typeof(Image)));
+        SetPrefab("_repeatBG", Filled("RepeatBG", typeof(RepeatBackground), typeof(CanvasGroup)));
+        SetPrefab("_overLayUI", Filled("OverlayUI", typeof(OverlayUI)));
+        SetPrefab("_effectOpenChest", Filled("EffectOpenChest", typeof(EffectOpenChest), typeof(Animator)));
+        SetField(SingletonScriptableObject<EffectFactory>.Instance, "_fxOpenChest", Prefab("FxOpenChest"));
+        GameObject levelUp = Filled("LevelUpPopup", typeof(LevelUpPopup2));
+        GetField<LevelUpStats>(levelUp.GetComponent<LevelUpPopup2>(), "_bonusCoin").gameObject.AddComponent<CanvasGroup>();
+        Node("SkillIcon", GetField<GameObject>(levelUp.GetComponent<LevelUpPopup2>(), "_unlockedRoot").transform, typeof(Image));
+        Transform statsRoot = GetField<Transform>(levelUp.GetComponent<LevelUpPopup2>(), "_root");
+        for (int i = 0; i < 3; i++)
+        {
+            Node("Row", statsRoot);
+        }
+        SetPrefab("_levelUpPopup", levelUp);
+        SetPrefab("_levelUpStats", Filled("LevelUpStats", typeof(LevelUpStats), typeof(CanvasGroup)));
+        foreach (ShopInspectorStatsData stats in GetField<ShopInspectorStatsData[]>(SingletonScriptableObject<ShopConfig>.Instance, "_inspectorStatsDatas"))
+        {
+            SetField(stats, "_icon", Prefab("StatsIcon"));
+        }
+        GameObject settings = Filled("SettingsPopup", typeof(SettingsPopup));
+        foreach ((string field, Type toggle) in new[] { ("_btnMusic", typeof(ToggleMusic)), ("_btnSound", typeof(ToggleSound)) })
+        {
+            GameObject button = GetField<Button>(settings.GetComponent<SettingsPopup>(), field).gameObject;
+            button.AddComponent<Image>();
+            button.AddComponent(toggle);
+        }
+        SetPrefab("_settingsPopup", settings);
+        SetPrefab("_advertNewCharacterPopup", Filled("AdvertNewCharacterPopup", typeof(AdvertNewCharacterPopup)));
+    }
+
+    /// <summary>A prefab holding the components, each serialized reference filled (see Fill).</summary>
+    protected static GameObject Filled(string name, params Type[] components)
+    {
+        GameObject prefab = Prefab(name, components);
+        foreach (Type type in components)
+        {
+            Fill(prefab.GetComponent(type));
+        }
+        return prefab;
+    }
+
+    /// <summary>
+    /// Gives every empty serialized reference of the component (objects, transforms, components,
+    /// arrays of them) a child object that holds it, as a prefab or scene has them; the children's
+    /// own project components are filled the same way.
+    /// </summary>
+    protected static Component Fill(Component component, int depth = 0)
+    {
+        for (Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.GetValue(component) != null)
+                {
+                    continue;
+                }
+                Type fieldType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+                if (fieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(fieldType) || fieldType.IsAbstract))
+                {
+                    continue;
+                }
+                GameObject child = new GameObject(field.Name, typeof(RectTransform));
+                child.transform.SetParent(component.transform, false);
+                object value = child;
+                if (typeof(Transform).IsAssignableFrom(fieldType))
+                {
+                    value = child.transform;
+                }
+                else if (fieldType != typeof(GameObject))
+                {
+                    value = child.AddComponent(fieldType);
+                    if (value is Image image)
+                    {
+                        image.sprite = new Sprite();
+                    }
+                    if (depth < 3 && fieldType.Assembly == typeof(StageSelection).Assembly)
+                    {
+                        Fill((Component)value, depth + 1);
+                    }
+                }
+                if (field.FieldType.IsArray)
+                {
+                    Array array = Array.CreateInstance(fieldType, 1);
+                    array.SetValue(value, 0);
+                    value = array;
+                }
+                field.SetValue(component, value);
+            }
+        }
+        return component;
+    }
+}
+
+/// <summary>J11: stars raise the player level, with a popup and a bonus per level. J15: the new-character advert, once.</summary>
+public class ProgressTests : ProgressSceneTest
+{
+    [Fact]
+    public void StarsRaiseTheLevelShowingAPopupPerLevelAndPayingEachLevelsBonus()
+    {
+        Seed(2);
+        Launch();
+        PlayerLevelConfig config = SingletonScriptableObject<PlayerLevelConfig>.Instance;
+        int coin = GamePrefs.Coin;
+
+        PCInfo.AddStar(PCInfo.TotalStarToLevelUp(2) + 1);
+
+        Assert.Equal(3, GamePrefs.PlayerLevel);
+        Assert.Equal(1, GamePrefs.Star);
+        Assert.Equal(coin + config.GetBonus(2) + config.GetBonus(3), GamePrefs.Coin);
+        for (int level = 2; level <= 3; level++)
+        {
+            LevelUpPopup2 popup = UnityEngine.Object.FindObjectOfType<LevelUpPopup2>();
+            Assert.Equal(level.ToString(), GetField<Text>(popup, "_txtLevel").text);
+            Engine.RunFor(4f);
+            popup.Close();
+            Engine.RunFor(1f);
+            popup.Close();
+            Engine.RunFor(1f);
+            Assert.True(popup == null);
+        }
+        Assert.Null(UnityEngine.Object.FindObjectOfType<LevelUpPopup2>());
+        Assert.Null(UnityEngine.Object.FindObjectOfType<RepeatBackground>());
+        Assert.Equal(string.Format("1/{0}", PCInfo.ExpToNextLevel()), StageSelection.Instance.GetComponentInChildren<ExpBar>().GetComponentsInChildren<Text>()[0].text);
+    }
+
+    [Fact]
+    public void AReturningPlayerIsShownTheNewCharacterAdvertOnTheStageSelection()
+    {
+        Seed(2, () => GamePrefs.AdvertNewCharacter = false);
+        Launch();
+
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<AdvertNewCharacterPopup>());
+        Assert.False(GamePrefs.AdvertNewCharacter);
+    }
+
+    [Fact]
+    public void APlayerWhoJustUnlockedStageTwoSkipsTheAdvertForGood()
+    {
+        Seed(2, () =>
+        {
+            GamePrefs.AdvertNewCharacter = false;
+            GamePrefs.SetNewUnlockStage(1, 2);
+        });
+        Launch();
+
+        Assert.Null(UnityEngine.Object.FindObjectOfType<AdvertNewCharacterPopup>());
+        Assert.True(GamePrefs.AdvertNewCharacter);
+    }
+}
