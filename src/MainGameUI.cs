@@ -515,14 +515,12 @@ public class MainGameUI : SimpleSingleton<MainGameUI>, IKeyEventListener
 
     #region Application life cycle
     /// <summary>
-    /// Going to the background opens the pause popup, so the game is still paused on return. It is
-    /// skipped while an ad is showing, since the ad itself pauses the app, and it opens the pause
-    /// popup only when no other popup is open. The resume call (also sent as the script starts,
-    /// before Start has built the bars) has nothing to do.
+    /// This runs for both pause and resume. It is skipped while an ad is showing, since the ad
+    /// itself pauses the app, and it opens the pause popup only when no other popup is open.
     /// </summary>
     void OnApplicationPause(bool isPaused)
     {
-        if (!isPaused || AdsManager.IsShowingAds)
+        if (AdsManager.IsShowingAds)
         {
             return;
         }

@@ -52,12 +52,6 @@ namespace UnityEngine
             return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 viewport = WorldToViewportPoint(position);
-            return new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z);
-        }
-
         /// <summary>
         /// Viewport (0..1 across the view, 0,0 bottom-left) to world.
         /// </summary>
@@ -65,12 +59,6 @@ namespace UnityEngine
         {
             var local = new Vector3((position.x - 0.5f) * 2f * _orthographicSize * aspect, (position.y - 0.5f) * 2f * _orthographicSize, position.z);
             return transform.position + transform.rotation * local;
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            return new Vector3(local.x / (2f * _orthographicSize * aspect) + 0.5f, local.y / (2f * _orthographicSize) + 0.5f, local.z);
         }
     }
 }

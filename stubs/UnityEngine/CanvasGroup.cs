@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public bool interactable { get; set; } = true;
 
-        public bool blocksRaycasts { get; set; } = true;
-
         /// <summary>
         /// When set, groups above this one do not affect the subtree.
         /// </summary>

@@ -39,6 +39,7 @@ namespace UnityEngine
         private static string s_pendingScene;
         private static bool s_compactNeeded;
         private static bool s_quit;
+        private static bool s_launching = true;
         private static bool s_stepping;
         private static double s_fixedAccumulator;
         private static string s_dataPath;
@@ -176,6 +177,7 @@ namespace UnityEngine
         {
             Updated = null;
             LateUpdated = null;
+            s_launching = true;
             for (int pass = 0; pass < 10; pass++)
             {
                 List<Object> alive = new List<Object>();
@@ -293,6 +295,7 @@ namespace UnityEngine
             Raise(Updated);
             ForEachBehaviour(b => b._lateUpdate);
             Raise(LateUpdated);
+            Input.EndFrame();
             Coroutines.RunEndOfFramePhase();
             RunInvokes();
             RunDestroys();
@@ -317,8 +320,9 @@ namespace UnityEngine
                         continue;
                     }
                     behaviour._started = true;
-                    // The engine sends OnApplicationPause(false) as a script starts.
-                    if (Messages.Has(behaviour, "OnApplicationPause"))
+                    // As the application launches, the scripts of its first scene get
+                    // OnApplicationPause(false) as they start.
+                    if (s_launching && Messages.Has(behaviour, "OnApplicationPause"))
                     {
                         Messages.Call(behaviour, "OnApplicationPause", false);
                     }
@@ -446,6 +450,7 @@ namespace UnityEngine
                 Lifecycle.DestroyNow(root);
             }
             SceneManager.RaiseUnloaded(old);
+            s_launching = false;
             SceneManager.SetActive(sceneName);
             SceneManager.RaiseLoaded(SceneManager.GetActiveScene());
         }

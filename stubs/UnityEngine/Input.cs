@@ -6,7 +6,7 @@ namespace UnityEngine
     /// <summary>
     /// A change made through the stand-in setters counts as happening at the start of the next frame's
     /// input: GetKeyDown/GetKeyUp (and the mouse ones) answer true from the change until the end of the
-    /// next frame's LateUpdate (Engine.LateUpdated), and false after that.
+    /// next frame's LateUpdate, and false after that.
     /// </summary>
     public static class Input
     {
@@ -14,7 +14,6 @@ namespace UnityEngine
         private static readonly Dictionary<int, State> MouseButtons = new Dictionary<int, State>();
         private static Touch[] _touches = new Touch[0];
         private static int _framesEnded;
-        private static bool _listening;
 
         public static bool multiTouchEnabled { get; set; } = true;
 
@@ -30,8 +29,6 @@ namespace UnityEngine
             return _touches[index];
         }
 
-        public static bool GetKey(KeyCode key) => Keys.TryGetValue(key, out var state) && state.Pressed;
-
         public static bool GetKeyDown(KeyCode key) => Keys.TryGetValue(key, out var state) && state.Pressed && IsFresh(state);
 
         public static bool GetKeyUp(KeyCode key) => Keys.TryGetValue(key, out var state) && !state.Pressed && IsFresh(state);
@@ -39,8 +36,6 @@ namespace UnityEngine
         /// <summary>
         /// Button 0 is the primary (left) button.
         /// </summary>
-        public static bool GetMouseButton(int button) => MouseButtons.TryGetValue(button, out var state) && state.Pressed;
-
         public static bool GetMouseButtonDown(int button) => MouseButtons.TryGetValue(button, out var state) && state.Pressed && IsFresh(state);
 
         public static bool GetMouseButtonUp(int button) => MouseButtons.TryGetValue(button, out var state) && !state.Pressed && IsFresh(state);
@@ -82,7 +77,6 @@ namespace UnityEngine
 
         private static void Set<T>(Dictionary<T, State> states, T id, bool pressed)
         {
-            Listen();
             bool wasPressed = states.TryGetValue(id, out var state) && state.Pressed;
             if (wasPressed != pressed)
             {
@@ -95,13 +89,10 @@ namespace UnityEngine
             return state.ChangedAt == _framesEnded;
         }
 
-        private static void Listen()
+        /// <summary>Called by the loop after each frame's LateUpdate.</summary>
+        internal static void EndFrame()
         {
-            if (!_listening)
-            {
-                _listening = true;
-                Engine.LateUpdated += () => _framesEnded++;
-            }
+            _framesEnded++;
         }
 
         private readonly struct State

@@ -67,11 +67,6 @@ namespace UnityEngine
         public Rect rect => _rect;
 
         /// <summary>
-        /// Sprites are not packed into atlases here, so this is the same as rect.
-        /// </summary>
-        public Rect textureRect => _rect;
-
-        /// <summary>
         /// The pivot in pixels from the rectangle's bottom-left corner.
         /// </summary>
         public Vector2 pivot => _pivot;

@@ -35,7 +35,7 @@ public class MovementTests : StageBuilder
     {
         OpenStage(() =>
         {
-            Animator animator = SingletonScriptableObject<PrefabFactory>.Instance.GetEnemy(EnemyType.Wolf).GetComponentInChildren<Animator>();
+            Animator animator = SingletonScriptableObject<PrefabFactory>.Instance.GetEnemy(EnemyType.Wolf).GetComponentInChildren<Animator>(true);
             animator.runtimeAnimatorController = new RuntimeAnimatorController
             {
                 animationClips = new[] { new AnimationClip { name = "Search", length = 0.5f } },
@@ -73,17 +73,18 @@ public class MovementTests : StageBuilder
         GameObject wall = null;
         OpenStage(() => wall = AddBlock("Wall", new Vector2(4f, 1.5f), new Vector2(1f, 3f), CollisionSide.All));
 
+        float face = wall.GetComponent<Collider2D>().bounds.min.x;
         Input.SetKey(KeyCode.D, true);
-        Engine.RunFor(2f);
+        Assert.True(Engine.RunUntil(() => Player.Collider.bounds.max.x > face - 0.05f, 5f));
+        Engine.RunFor(0.5f);
         Input.SetKey(KeyCode.D, false);
-        Engine.Run(2);
-        Assert.Equal(wall.GetComponent<Collider2D>().bounds.min.x, Player.Collider.bounds.max.x, 2);
+        Assert.Equal(face, Player.Collider.bounds.max.x, 2);
         Assert.Equal(GroundTop, Player.transform.position.y, 2);
 
         Input.SetKey(KeyCode.A, true);
         Engine.RunFor(0.5f);
         Input.SetKey(KeyCode.A, false);
-        Assert.True(Player.Collider.bounds.max.x < wall.GetComponent<Collider2D>().bounds.min.x - 1f);
+        Assert.True(Player.Collider.bounds.max.x < face - 1f);
         AssertNoExceptions();
     }
 
@@ -96,12 +97,14 @@ public class MovementTests : StageBuilder
     public void JumpPassesUpThroughAOneWayLedgeLandsOnItAndRunningOffItsEndFalls()
     {
         GameObject ledge = null;
-        OpenStage(() => ledge = AddPlatform("Ledge", new Vector2(1f, 1.5f), 4f));
+        OpenStage(() => ledge = AddBlock("Ledge", new Vector2(1f, 1.8f), new Vector2(4f, 0.3f), CollisionSide.Top));
         Collider2D ground = Player.Platform;
+        float top = ledge.GetComponent<Collider2D>().bounds.max.y;
 
         Input.SetKey(KeyCode.Space, true);
         Engine.Step();
         Input.SetKey(KeyCode.Space, false);
+        Assert.True(Engine.RunUntil(() => !Player.IsGround, 1f));
         float peak = GroundTop;
         Assert.True(Engine.RunUntil(() =>
         {
@@ -110,7 +113,7 @@ public class MovementTests : StageBuilder
         }, 3f));
         Assert.Equal(SingletonScriptableObject<PlayerConfig>.Instance.JumpHeight, peak - GroundTop, 1);
         Assert.Same(ledge.GetComponent<Collider2D>(), Player.Platform);
-        Assert.Equal(1.5f, Player.transform.position.y, 2);
+        Assert.Equal(top, Player.transform.position.y, 2);
 
         Input.SetKey(KeyCode.D, true);
         Assert.True(Engine.RunUntil(() => !Player.IsGround, 3f));

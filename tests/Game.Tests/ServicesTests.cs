@@ -121,7 +121,7 @@ public class ServicesTests : GameTest
 
         // The clock runs on unscaled time, so it also runs while the game is paused.
         Time.timeScale = 0f;
-        Engine.FrameTime = 60f;
+        Engine.FrameTime = 10f;
         Engine.RunFor(3600f);
         Assert.Equal(1, GamePrefs.FreeGem);
         Engine.RunFor(4 * 3600f);

@@ -48,8 +48,6 @@ public abstract class ShopGameTest : GameTest
     /// <summary>A run of the game on the test's saved data, up to the first scene after Loading.</summary>
     protected static void Launch()
     {
-        // Permanent listeners outlive a run: those left belong to the Managers of earlier runs.
-        ((IDictionary)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         Restart("Loading");
         Program.BuildLoadingScene();
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name != "Loading", 60f));

@@ -118,11 +118,11 @@ public class StagePlayTests : StageBuilder
         Player.HPCmp.Count -= 10;
         int hp = Player.Hp;
         Press(Button("_rightButton"));
-        Engine.RunUntil(() => Player.transform.position.x > 6f, 5f);
+        Engine.RunUntil(() => Player.transform.position.x > 9f, 5f);
         Release(Button("_rightButton"));
         Engine.RunFor(1.5f);
         Press(Button("_leftButton"));
-        Engine.RunUntil(() => Player.transform.position.x < 1f, 5f);
+        Engine.RunUntil(() => Player.transform.position.x < 0f, 5f);
         Release(Button("_leftButton"));
         Engine.RunFor(1f);
 

@@ -5,7 +5,7 @@ namespace GoogleMobileAds.Api
 {
     public class RewardBasedVideoAd
     {
-        private static readonly RewardBasedVideoAd _instance = new RewardBasedVideoAd();
+        private static RewardBasedVideoAd _instance;
 
         private bool _loadRequested;
         private string _adUnitId;
@@ -16,7 +16,7 @@ namespace GoogleMobileAds.Api
 
         public static RewardBasedVideoAd Instance
         {
-            get { return _instance; }
+            get { return _instance ?? (_instance = new RewardBasedVideoAd()); }
         }
 
         public event EventHandler<EventArgs> OnAdLoaded;
