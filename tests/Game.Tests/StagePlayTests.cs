@@ -158,6 +158,14 @@ public class StagePlayTests : StageBuilder
         Manager.BuyProduct(ProductID.RemoveAds);
         Engine.Run(3);
         Assert.True(GamePrefs.NoEnforcedAds);
+        // An interstitial is loaded and its cooldown (unscaled time) has passed, the game held still.
+        AdsStandIn.SetNextAd(true, AdsStandIn.Result.Finished);
+        Time.timeScale = 0f;
+        Engine.FrameTime = 1f;
+        Engine.RunFor(AdsManager.MaxCoolDown + 60f);
+        Engine.FrameTime = 1f / 60f;
+        Time.timeScale = 1f;
+        Assert.True(AdsManager.IsInterstitialReady);
         Player.HPCmp.Count -= 5;
 
         Press(Button("_rightButton"));
@@ -171,6 +179,8 @@ public class StagePlayTests : StageBuilder
         Assert.Equal(Player.Hp, saved.GetHP(Player.TotalHp));
         Assert.False(MainGame.Instance.Paused);
         Assert.NotNull(GameObject.Find("NotificationText(Clone)"));
+        Assert.DoesNotContain("interstitial_start", Log);
+        Assert.True(AdsManager.IsInterstitialReady);
         AssertNoExceptions();
     }
 }
