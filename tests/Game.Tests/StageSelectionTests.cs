@@ -15,12 +15,12 @@ using Xunit;
 public abstract class StageSelectionSceneTest : GameTest
 {
     private readonly TextWriter _console;
-    private readonly ExceptionCounter _counter;
+    private readonly Program.ExceptionCounter _counter;
 
     protected StageSelectionSceneTest()
     {
         _console = Console.Out;
-        _counter = new ExceptionCounter(_console);
+        _counter = new Program.ExceptionCounter(_console);
         Console.SetOut(_counter);
     }
 
@@ -276,32 +276,6 @@ public abstract class StageSelectionSceneTest : GameTest
         SetField(bar, "_progress", Part<Text>("Text", bar.transform));
         SetField(bar, "_end", Node("End", bar.transform).transform);
         return bar;
-    }
-
-    /// <summary>Passes the log through and counts the exceptions the engine stand-in logged.</summary>
-    private sealed class ExceptionCounter : TextWriter
-    {
-        private readonly TextWriter _inner;
-
-        public ExceptionCounter(TextWriter inner)
-        {
-            _inner = inner;
-        }
-
-        public int Exceptions { get; private set; }
-
-        public override System.Text.Encoding Encoding => _inner.Encoding;
-
-        public override void Write(char value) => _inner.Write(value);
-
-        public override void WriteLine(string value)
-        {
-            if (value != null && value.StartsWith("Exception: ", StringComparison.Ordinal))
-            {
-                Exceptions++;
-            }
-            _inner.WriteLine(value);
-        }
     }
 }
 
