@@ -5,13 +5,6 @@ using Xunit;
 /// <summary>The rules the game reads from its data assets.</summary>
 public class ConfigTests : GameTest
 {
-    private static void Launch()
-    {
-        Restart("Loading");
-        Program.BuildLoadingScene();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name != "Loading", 60f));
-    }
-
     /// <summary>StageMenu prices a checkpoint by DieTime (less one for an ad continue); LoseGameUI a revive by DieCount (less one for an ad revive).</summary>
     [Fact]
     public void CheckpointAndRevivePricesRiseWithEachDeath()

@@ -9,10 +9,7 @@ public class NavigationTests : GameTest
     /// <summary>A first launch: start-up runs in the Loading scene until it opens the story.</summary>
     private static void LaunchToStory()
     {
-        Restart("Loading");
-        Program.BuildLoadingScene();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name != "Loading", 60f));
-        Assert.Equal(Constants.Story, SceneManager.GetActiveScene().name);
+        Assert.Equal(Constants.Story, Launch());
     }
 
     /// <summary>What the Story scene holds: the professor, the machine and the wolf with their animators, and the skip button.</summary>

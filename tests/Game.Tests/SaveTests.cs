@@ -14,15 +14,6 @@ public class SaveTests : GameTest
 
     private static string Scene => SceneManager.GetActiveScene().name;
 
-    /// <summary>A launch of the game: start-up in the Loading scene until it opens the next scene.</summary>
-    private static string Launch()
-    {
-        Restart("Loading");
-        Program.BuildLoadingScene();
-        Assert.True(Engine.RunUntil(() => Scene != "Loading", 60f));
-        return Scene;
-    }
-
     /// <summary>Loads the saved data as start-up does (GameDataManager.Init, then GamePrefs.Init and StageDataManager.Init).</summary>
     private static SyncResult Load(bool signedIn)
     {

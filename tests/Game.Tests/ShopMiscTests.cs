@@ -46,11 +46,9 @@ public abstract class ShopGameTest : GameTest
     }
 
     /// <summary>A run of the game on the test's saved data, up to the first scene after Loading.</summary>
-    protected static void Launch()
+    protected static new void Launch()
     {
-        Restart("Loading");
-        Program.BuildLoadingScene();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name != "Loading", 60f));
+        GameTest.Launch();
         Engine.RunFor(1f);
         new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
         MakeShopPrefabs();

@@ -21,12 +21,12 @@ public abstract class ShopTest : GameTest
     /// <summary>Starts the game (twice when the save is arranged in between), then opens the shop scene.</summary>
     protected void OpenShop(Action arrangeSave = null)
     {
-        StartGame();
+        Launch();
         if (arrangeSave != null)
         {
             arrangeSave();
             GameDataManager.SaveLocal();
-            StartGame();
+            Launch();
         }
         SceneManager.LoadScene(Constants.StageSelection);
         Engine.Step();
@@ -34,13 +34,6 @@ public abstract class ShopTest : GameTest
         BuildScene();
         Engine.Step();
         Engine.Step();
-    }
-
-    private static void StartGame()
-    {
-        Restart("Loading");
-        Program.BuildLoadingScene();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name != "Loading", 60f));
     }
 
     private static GameObject Ui(string name, Transform parent, params Type[] components)

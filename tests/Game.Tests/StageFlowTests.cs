@@ -116,10 +116,7 @@ public class StageFlowTests : StageBuilder
         AssertNoExceptions();
 
         // The next launch reads the save: the shop is open, so it goes to the stage selection.
-        Restart("Loading");
-        Program.BuildLoadingScene();
-        Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Loading", 60f));
-        Assert.Equal(Constants.StageSelection, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(Constants.StageSelection, Launch());
         Assert.Equal(1, GamePrefs.UnlockShop);
         Assert.Equal(1, StageDataManager.GetStageData(1, 1).StarCount);
         Assert.True(StageDataManager.GetStageData(1, 2).IsUnlocked);

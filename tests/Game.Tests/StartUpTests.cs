@@ -5,14 +5,6 @@ using Xunit;
 /// <summary>J1: the Loading scene preloads the data, starts the services, loads the save and routes.</summary>
 public class StartUpTests : GameTest
 {
-    private static string Launch()
-    {
-        Restart("Loading");
-        Program.BuildLoadingScene();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name != "Loading", 60f));
-        return SceneManager.GetActiveScene().name;
-    }
-
     [Fact]
     public void FirstLaunchOpensTheStoryThenTheFirstStageWhileTheShopIsLocked()
     {

@@ -8,13 +8,6 @@ using Xunit;
 /// <summary>The shared vocabulary as the game uses it: Messenger, button types and directions, saved values.</summary>
 public class VocabularyTests : GameTest
 {
-    private static void Launch()
-    {
-        Restart("Loading");
-        Program.BuildLoadingScene();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name != "Loading", 60f));
-    }
-
     [Fact]
     public void AreaListenersHearOnlyTheirAreaUntilRemovedOrCleared()
     {
