@@ -252,7 +252,7 @@ public static class Configs
     }
 
     /// <summary>
-    /// Hits in the air combo at an air attack level (clamped to 1..3), from the bullet data.
+    /// Hits in the air combo at an air attack level, from the bullet data (which clamps the level).
     /// </summary>
     public static int GetAirAttackMaxHit(int level)
     {
