@@ -172,13 +172,7 @@ public class LoseGameUI : MonoBehaviour, IKeyEventListener {
 		if (!success) {
 			return;
 		}
-		// Gems are checked again; if short, the gem-purchase popup opens instead of reviving.
-		if (GamePrefs.Gem >= _revivePrice) {
-			ChangeState(_reviveState);
-		}
-		else {
-			Manager.ShowIAPPopup(transform.parent, BuyType.Gem, null);
-		}
+		ChangeState(_reviveState);
 	}
 
 	private void OnClickReplay() {

@@ -127,8 +127,9 @@ public class StageFlowTests : StageBuilder
     public void AfterALethalHitTheAdReviveIsRefusedAndGemsReviveThePlayer()
     {
         OpenHeldStage();
-        GamePrefs.Gem = 20;
         int price = SingletonScriptableObject<EconomicConfig>.Instance.GetReviveCost(1);
+        // Enough for one revive but not two: the buy charges once and the revive follows.
+        GamePrefs.Gem = price * 2 - 1;
 
         Player.OnDamaged(Player.Hp, 0, HDirection.Left);
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<LoseGameUI>() != null, 20f), Log);
@@ -150,7 +151,7 @@ public class StageFlowTests : StageBuilder
 
         GetField<TruckButton>(lose, "_btnPurchaseRevive").Button.onClick.Invoke();
         Assert.True(Engine.RunUntil(() => lose == null && !Player.Died, 10f), Log);
-        Assert.Equal(20 - price, GamePrefs.Gem);
+        Assert.Equal(price - 1, GamePrefs.Gem);
         Assert.Equal(Player.TotalHp, Player.Hp);
         AssertNoExceptions();
     }
