@@ -408,6 +408,7 @@ public class StageSelection : SceneBehaviour, IKeyEventListener {
         // Each popup close calls this again: one popup per gained level, then the coins spread and
         // the background is destroyed when the counter passes the current level.
         if (_cacheLevel > PCInfo.Level) {
+            _cacheLevel = PCInfo.Level;
             _coinBar.AddSpread(_cacheLevelUpCoin, transform.position);
             _cacheLevelUpCoin = 0;
             Destroy(_levelUpBG);

@@ -122,20 +122,32 @@ public class ProgressTests : ProgressSceneTest
         Assert.Equal(3, GamePrefs.PlayerLevel);
         Assert.Equal(1, GamePrefs.Star);
         Assert.Equal(coin + config.GetBonus(2) + config.GetBonus(3), GamePrefs.Coin);
-        for (int level = 2; level <= 3; level++)
-        {
-            LevelUpPopup2 popup = UnityEngine.Object.FindObjectOfType<LevelUpPopup2>();
-            Assert.Equal(level.ToString(), GetField<Text>(popup, "_txtLevel").text);
-            Engine.RunFor(4f);
-            popup.Close();
-            Engine.RunFor(1f);
-            popup.Close();
-            Engine.RunFor(1f);
-            Assert.True(popup == null);
-        }
-        Assert.Null(UnityEngine.Object.FindObjectOfType<LevelUpPopup2>());
-        Assert.Null(UnityEngine.Object.FindObjectOfType<RepeatBackground>());
+        ClosePopups(2, 3);
         Assert.Equal(string.Format("1/{0}", PCInfo.ExpToNextLevel()), StageSelection.Instance.GetComponentInChildren<ExpBar>().GetComponentsInChildren<Text>()[0].text);
+
+        // A second level-up in the same visit shows its popup and pays its bonus too.
+        coin = GamePrefs.Coin;
+        PCInfo.AddStar(PCInfo.TotalStarToLevelUp());
+        Assert.Equal(4, GamePrefs.PlayerLevel);
+        Assert.Equal(coin + config.GetBonus(4), GamePrefs.Coin);
+        ClosePopups(4, 4);
+
+        static void ClosePopups(int first, int last)
+        {
+            for (int level = first; level <= last; level++)
+            {
+                LevelUpPopup2 popup = UnityEngine.Object.FindObjectOfType<LevelUpPopup2>();
+                Assert.Equal(level.ToString(), GetField<Text>(popup, "_txtLevel").text);
+                Engine.RunFor(4f);
+                popup.Close();
+                Engine.RunFor(1f);
+                popup.Close();
+                Engine.RunFor(1f);
+                Assert.True(popup == null);
+            }
+            Assert.Null(UnityEngine.Object.FindObjectOfType<LevelUpPopup2>());
+            Assert.Null(UnityEngine.Object.FindObjectOfType<RepeatBackground>());
+        }
     }
 
     [Fact]
