@@ -31,10 +31,10 @@ public class UnlockZoneNotify : MonoBehaviour
     private bool _closeHooked;
 
     /// <summary>
-    /// Shows the offer for zone at toGem gems, the price counting up from fromGem. The caller
-    /// activates the object.
+    /// Shows the offer for zone at fromGem gems, then counts the price to toGem, the price it is
+    /// sold at. The caller activates the object.
     /// </summary>
-    public void Init(int toGem, int fromGem, int zone)
+    public void Init(int fromGem, int toGem, int zone)
     {
         _zone = zone;
 

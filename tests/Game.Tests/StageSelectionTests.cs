@@ -338,6 +338,11 @@ public class StageSelectionTests : StageSelectionSceneTest
         Engine.RunFor(3f);
         Assert.Equal(-1, GamePrefs.NewUnlockStage);
         Assert.True(GetField<IgnoreRaycast>(StageSelection.Instance, "_ignoreRaycast").interactable);
+        // The zone notice then counts to and sells at the price zone 2 has now: 50 gems and 5 for
+        // each of the seven stages of zone 1 still locked.
+        ShopBuyButton buy = UnityEngine.Object.FindObjectOfType<UnlockZoneNotify>().GetComponentInChildren<ShopBuyButton>();
+        Assert.Equal(85, buy.BuyData.Gem);
+        Assert.Equal(85.ToPriceString(), buy.Text.text);
 
         Launch();
 
