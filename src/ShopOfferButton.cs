@@ -362,7 +362,7 @@ public class ShopOfferButton : ShopBaseButton
 			case ShopOfferType.DamageBooster:
 			case ShopOfferType.ManaBooster:
 			case ShopOfferType.ShieldBooster:
-				go.GetComponentInChildren<Text>().text	= offer.Value.ToPriceString();
+				go.GetComponentInChildren<Text>(true).text	= offer.Value.ToPriceString();
 				break;
 			}
 		}

@@ -33,7 +33,22 @@ public class ShopCharacterTests : ShopTest
         Assert.Equal(PlayerType.Clex, GamePrefs.PlayerType);
         Assert.Equal("Selected", Buttons(Carousel, "_buttonRoot").GetComponentInChildren<Text>().text);
         Turn(Carousel, "_btnLeft");
-        Assert.NotNull(Buttons(Carousel, "_buttonRoot").GetComponentInChildren<ShopBuyButton>());
+        ShopBuyButton buy = Buttons(Carousel, "_buttonRoot").GetComponentInChildren<ShopBuyButton>();
+        Assert.NotNull(buy);
+
+        // Bought from the carousel with the Misc tab never opened: the hidden special offer is
+        // rerolled without an exception.
+        PlayerType hero = Carousel.PlayerType;
+        System.IO.TextWriter console = System.Console.Out;
+        Program.ExceptionCounter counter = new Program.ExceptionCounter(console);
+        System.Console.SetOut(counter);
+        StoreStandIn.ApproveNextPurchase();
+        buy.GetComponent<Button>().onClick.Invoke();
+        Engine.Run(3);
+        Assert.True(hero.IsPurchased());
+        Assert.Equal(hero, GamePrefs.PlayerType);
+        System.Console.SetOut(console);
+        Assert.Equal(0, counter.Exceptions);
     }
 
     [Fact]

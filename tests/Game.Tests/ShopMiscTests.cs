@@ -160,6 +160,31 @@ public abstract class ShopGameTest : GameTest
             ("_countDownRoot", CountDown(daily.transform)), ("_txtValue", UI("Value", daily.transform).AddComponent<Text>()));
         Put("_shopDailyRewardButton", daily);
 
+        MakeOfferPrefabs();
+
+        GameObject notification = TextPrefab("UINotificationText");
+        notification.AddComponent<Animator>();
+        notification.AddComponent<UINotificationText>();
+        Put("_uiNotificationText", notification);
+
+        GameObject messagePopup = Prefab("MessagePopup");
+        Add<MessagePopup>(messagePopup, ("_contentTransform", UI("Content", messagePopup.transform).transform));
+        Put("_messagePopup", messagePopup);
+        GameObject viewer = Prefab("ViewerBuyMissingCoin");
+        Add<ViewerText>(viewer, ("_text", UI("Text", viewer.transform).AddComponent<Text>()), ("_buttonRoot", UI("Buttons", viewer.transform).transform));
+        Put("_viewerBuyMissingCoin", viewer);
+
+        GameObject iapPopup = Prefab("IAPInGamePopup");
+        GameObject close = UI("Close", iapPopup.transform);
+        close.AddComponent<Button>();
+        Add<IAPInGamePopup>(iapPopup, ("_icon", UI("Icon", iapPopup.transform).AddComponent<Image>()), ("_buttonRoot", UI("Buttons", iapPopup.transform).transform),
+            ("_btnClose", close.GetComponent<Button>()), ("_description", UI("Text", iapPopup.transform).AddComponent<Text>()));
+        Put("_iapInGamePopup", iapPopup);
+    }
+
+    /// <summary>The special offer button and the offer items it builds, over the factory's ShopBuyButton.</summary>
+    internal static void MakeOfferPrefabs()
+    {
         GameObject offer = Prefab("ShopOfferButton");
         offer.AddComponent<Button>();
         GameObject clockBG = UI("ClockBG", UI("Clock", offer.transform).transform);
@@ -188,24 +213,6 @@ public abstract class ShopGameTest : GameTest
         UI("Glow", offerBooster.transform);
         offerBooster.AddComponent<ShopBoosterIcon>();
         Put("_shopOfferBooster", offerBooster);
-        GameObject notification = TextPrefab("UINotificationText");
-        notification.AddComponent<Animator>();
-        notification.AddComponent<UINotificationText>();
-        Put("_uiNotificationText", notification);
-
-        GameObject messagePopup = Prefab("MessagePopup");
-        Add<MessagePopup>(messagePopup, ("_contentTransform", UI("Content", messagePopup.transform).transform));
-        Put("_messagePopup", messagePopup);
-        GameObject viewer = Prefab("ViewerBuyMissingCoin");
-        Add<ViewerText>(viewer, ("_text", UI("Text", viewer.transform).AddComponent<Text>()), ("_buttonRoot", UI("Buttons", viewer.transform).transform));
-        Put("_viewerBuyMissingCoin", viewer);
-
-        GameObject iapPopup = Prefab("IAPInGamePopup");
-        GameObject close = UI("Close", iapPopup.transform);
-        close.AddComponent<Button>();
-        Add<IAPInGamePopup>(iapPopup, ("_icon", UI("Icon", iapPopup.transform).AddComponent<Image>()), ("_buttonRoot", UI("Buttons", iapPopup.transform).transform),
-            ("_btnClose", close.GetComponent<Button>()), ("_description", UI("Text", iapPopup.transform).AddComponent<Text>()));
-        Put("_iapInGamePopup", iapPopup);
     }
 
     protected static void Click(Component target)

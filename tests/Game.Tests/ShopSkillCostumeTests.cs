@@ -101,9 +101,8 @@ public abstract class ShopTest : GameTest
         SetField(factory, "_entityShadowUI", Prefab("EntityShadowUI", typeof(SpriteRenderer)));
         SetField(factory, "_previewLevelDot", Prefab("PreviewLevelDot", typeof(Image)));
         SetField(factory, "_previewButton", Prefab("PreviewButton", typeof(Image), typeof(PreviewButton)));
-        // The daily reward (J21) and the special offer (J22) are not read by these jobs.
+        // The daily reward (J21) is not read by these jobs; a hero bought here rerolls the special offer (J22).
         SetField(factory, "_shopDailyRewardButton", Prefab("ShopDailyRewardButton", typeof(ShopBaseButton)));
-        SetField(factory, "_shopOfferButton", Prefab("ShopOfferButton"));
 
         GameObject tooltip = Prefab("ShopTooltipButton", typeof(Image), typeof(Button));
         Ui("Icon", tooltip.transform);
@@ -113,6 +112,7 @@ public abstract class ShopTest : GameTest
         Image buyIcon = Img(Ui("IconRoot", buy.transform).transform, "Icon");
         Add<ShopBuyButton>(buy, ("_icon", buyIcon), ("_text", Txt(buy.transform, "Price")));
         SetField(factory, "_shopBuyButton", buy);
+        ShopGameTest.MakeOfferPrefabs();
 
         GameObject skill = Prefab("ShopSkillButton", typeof(Image), typeof(Button));
         Add<ShopSkillButton>(skill, ("_icon", Img(skill.transform, "Icon")), ("_frame", Img(skill.transform, "Frame")),
