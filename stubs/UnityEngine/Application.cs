@@ -24,7 +24,7 @@ namespace UnityEngine
         /// <summary>The device's connection: reachable unless a test (stand-in only) sets it.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        /// <summary>Sends OnApplicationQuit to every script; Engine's Run methods stop after it.</summary>
+        /// <summary>Sends OnApplicationQuit to every live script; Engine's Run methods stop after it.</summary>
         public static void Quit() => Engine.Quit();
 
         /// <summary>No browser here: the address is written to the log.</summary>

@@ -606,7 +606,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour behaviour in s_behaviours.ToArray())
             {
-                if (!behaviour._destroyed)
+                if (!behaviour._destroyed && behaviour._gameObject.activeInHierarchy)
                 {
                     Messages.Call(behaviour, "OnApplicationQuit");
                 }

@@ -162,5 +162,10 @@ public class ServicesTests : GameTest
         Assert.Contains("[Analytics] stage_win stage_star=41_5", Log);
         Assert.Contains("[Analytics] buy_zone_3_0", Log);
         Assert.Contains("[Analytics] tutorial done=1", Log);
+
+        // Quitting reaches the live Manager only, not the prefab it was made from.
+        Launch();
+        Application.Quit();
+        Assert.Equal(1, Count("[Analytics] app_quit"));
     }
 }
