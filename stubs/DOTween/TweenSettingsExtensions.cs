@@ -113,7 +113,8 @@ namespace DG.Tweening
 
         public static T Play<T>(this T t) where T : Tween
         {
-            t.DoPlay();
+            // As in DOTween, a null tween is skipped.
+            t?.DoPlay();
             return t;
         }
     }

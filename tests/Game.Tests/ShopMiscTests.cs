@@ -30,19 +30,12 @@ public abstract class ShopGameTest : GameTest
         base.Dispose();
     }
 
-    /// <summary>
-    /// Fails on an exception the engine reported (and went on) since the test began. UIClock's
-    /// OnEnable/OnDisable before its Start are left out: the DOTween stand-in throws on a null
-    /// tween there, where DOTween itself ignores it.
-    /// </summary>
+    /// <summary>Fails on an exception the engine reported (and went on) since the test began.</summary>
     protected void AssertNoEngineException()
     {
         string log = _log.ToString();
-        for (int at = log.IndexOf("Exception: "); at >= 0; at = log.IndexOf("\nException: ", at + 1))
-        {
-            string report = log.Substring(at, Math.Min(600, log.Length - at));
-            Assert.True(report.Contains("at UIClock.OnEnable()") || report.Contains("at UIClock.OnDisable()"), report);
-        }
+        int at = log.IndexOf("Exception: ");
+        Assert.True(at < 0, at < 0 ? "" : log.Substring(at, Math.Min(600, log.Length - at)));
     }
 
     /// <summary>A run of the game on the test's saved data, up to the first scene after Loading.</summary>
