@@ -278,6 +278,7 @@ public static class AddResourceHelper
 
         if (delay > 0f)
         {
+            fxTransform.gameObject.SetActive(false);
             bezierSequence.AppendInterval(delay);
             bezierSequence.AppendCallback(() =>
             {
