@@ -77,7 +77,7 @@ public class BasePool
     {
         for (int i = 0; i < _activeObjs.Count; i++)
         {
-            if (!_activeObjs[i].activeInHierarchy)
+            if (!_activeObjs[i].activeSelf)
             {
                 _deactiveObjs.Add(_activeObjs[i]);
                 _activeObjs.RemoveAt(i);
