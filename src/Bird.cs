@@ -800,7 +800,7 @@ public class Bird : Enemy, ICollisionListener
         // The four corners are sorted by distance from the bird and the nearest is dropped, so the
         // corner the bird is already next to is never picked. The other three are then sorted by
         // distance to the player.
-        resultPositions = resultPositions.OrderBy(v => Vector3.Distance(BirdPos, v)).ToArray();
+        resultPositions = resultPositions.OrderByDescending(v => Vector3.Distance(BirdPos, v)).ToArray();
         Array.Resize(ref resultPositions, resultPositions.Length - 1);
 
         resultPositions = resultPositions.OrderBy(v => Vector3.Distance(_player.transform.position, v)).ToArray();
