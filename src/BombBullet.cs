@@ -93,8 +93,8 @@ public class BombBullet : BaseEnemyBullet
         // that is about 7.67.
         result.y = Mathf.Sqrt(-2 * Physics2D.gravity.y* (topY - startPos.y));
         float time1 = Mathf.Sqrt(-2 * (topY - startPos.y) / Physics2D.gravity.y);
-        // A target higher than the peak makes this square root NaN.
-        float time2 = Mathf.Sqrt(-2 * (topY - targetPos.y) / Physics2D.gravity.y);
+        // A target higher than the peak leaves no fall, so the fall time is taken as zero.
+        float time2 = Mathf.Sqrt(Mathf.Max(0f, -2 * (topY - targetPos.y) / Physics2D.gravity.y));
         float totalTime = time1 + time2;
         // Horizontal speed covers the distance over rise plus fall, e.g. 6 units in 1.2 s gives 5.
         result.x = (targetPos.x - startPos.x) / totalTime;
