@@ -982,7 +982,7 @@ public static class ColliderHelper
             }
 
             var distY = other.Top() - collider.Bottom();
-            return right + distY * deltaX / deltaY < otherLeft;
+            return right + distY * deltaX / deltaY >= otherLeft;
         }
         else
         {
@@ -994,7 +994,7 @@ public static class ColliderHelper
             }
             
             var distY = other.Top() - collider.Bottom();
-            return left + distY * deltaX / deltaY > otherRight;
+            return left + distY * deltaX / deltaY <= otherRight;
         }
     }
     #endregion
