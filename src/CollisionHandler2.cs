@@ -298,35 +298,14 @@ public class CollisionHandler2
 			return true;
 		}
 
-		if (isBottom)
+		// The step started wholly beside col. The near corner's path is followed back to the line of
+		// col's facing side: if the corner was still above the top (below the bottom) there, the hit
+		// is a floor (ceiling) hit, otherwise a side hit.
+		if (rectRight < col.Left() || rectLeft > col.Right())
 		{
-			if (rectRight < col.Left())
-			{
-				if (PointInTriangle(_collider.TopRight(), col.BottomLeft(), col.TopLeft(), col.TopRight()))
-				{
-					return false;
-				}
-			}
-			else if (rectLeft > col.Right())
-			{
-				if (PointInTriangle(_collider.TopLeft(), col.BottomRight(), col.TopRight(), col.TopLeft()))
-				{
-					return false;
-				}
-			}
-		
-		} else if (rectRight < col.Left())
-		{
-			if (PointInTriangle(_collider.BottomRight(), col.TopLeft(), col.BottomLeft(), col.BottomRight()))
-			{
-				return false;
-			}
-		} else if (rectLeft > col.Right())
-		{
-			if (PointInTriangle(_collider.BottomLeft(), col.TopRight(), col.BottomRight(), col.BottomLeft()))
-			{
-				return false;
-			}
+			float sideDist = rectRight < col.Left() ? _collider.Right() - col.Left() : _collider.Left() - col.Right();
+			float y = (isBottom ? _collider.Bottom() : _collider.Top()) - sideDist * _deltaY / _deltaX;
+			return isBottom ? y >= col.Top() : y <= col.Bottom();
 		}
 
 		return true;
@@ -383,20 +362,6 @@ public class CollisionHandler2
 		_rightCollider = col;
 		_collider.SnapLeft(col, _collisionPadding);
 		_collisionListener.OnEnterRight(col);
-	}
-
-	private float Sign(Vector2 p1, Vector2 p2, Vector2 p3)
-	{
-		return (p1.x - p3.x) * (p2.y - p3.y) - (p2.x - p3.x) * (p1.y - p3.y);
-	}
-
-	private bool PointInTriangle(Vector2 pt, Vector2 v1, Vector2 v2, Vector2 v3)
-	{
-		var b1 = Sign(pt, v1, v2) < 0.0f;
-		var b2 = Sign(pt, v2, v3) < 0.0f;
-		var b3 = Sign(pt, v3, v1) < 0.0f;
-
-		return ((b1 == b2) && (b2 == b3));
 	}
 
 	private bool IsOneWay(ICollidable collidable)
