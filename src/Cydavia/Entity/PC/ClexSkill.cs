@@ -85,8 +85,8 @@ namespace Cydavia.Entity.PC
             {
                 // The damage direction points away from the player.
                 _damageData.SetDirection(enemy.transform.position.x < _player.transform.position.x
-                    ? Direction.Right
-                    : Direction.Left);
+                    ? Direction.Left
+                    : Direction.Right);
                 _damageData.SetAABB(enemy.Collider);
                 if (enemy.OnDamaged(_damageData))
                 {
