@@ -119,8 +119,10 @@ namespace Cydavia.Entity.PC {
                         // on it.
                         _delayCallHelper.Next();
                     }
+                    if (i == count - 1) {
+                        damageData.ReturnToPool();
+                    }
                 });
-                damageData.ReturnToPool();
             }
         }
 
