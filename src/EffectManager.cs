@@ -372,7 +372,7 @@ public static class EffectManager
             _mapOverlayFlashTween = DOTween.Sequence();
             _mapOverlayFlashTween.Append(spriteRenderer.DOFade(1f, FlashInDuration));
 
-            spriteRenderer.color = Color.white;
+            spriteRenderer.color = new Color(1f, 1f, 1f, 0f);
             _mapOverlayFlashTween.Append(spriteRenderer.DOFade(0f, FlashOutDuration));
             _mapOverlayFlashTween.SetAutoKill(false);
             _mapOverlayFlashTween.OnComplete(() =>
@@ -383,7 +383,7 @@ public static class EffectManager
         else
         {
             _mapOverlayFlash.SetActive(true);
-            _mapOverlayFlashTween.PlayForward();
+            _mapOverlayFlashTween.Restart();
         }
     }
 
