@@ -254,7 +254,7 @@ public class Enemy : Entity
     protected override void OnDie(HDirection direction = HDirection.None)
     {
         // The base runs before the broadcast, so listeners see the enemy already dead.
-        base.OnDie();
+        base.OnDie(direction);
         Messenger.Broadcast(EventID.EnemyDied, this);
     }
 
