@@ -40,8 +40,12 @@ public class GunFlameComponent : GunNormalComponent
 
     public override void Shoot(Transform target, Vector3 offset, HDirection direction, float hideDistance = 0)
     {
-        // Base Shoot runs the ammo and rate checks and spends ammo, but the flame below starts
-        // even when base returned early.
+        // The same ammo and rate checks as base Shoot, so the flame starts only when base fires
+        // and spends ammo.
+        if (RemainAmmo <= 0 || !ReadyToShoot)
+        {
+            return;
+        }
         base.Shoot(target, offset, direction, hideDistance);
         
         // Must be set before LazyInit so a newly created flame and bullet face the shot direction.
