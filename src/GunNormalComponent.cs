@@ -71,6 +71,12 @@ public class GunNormalComponent : GunComponent
             }
         }
 
+        if (_specialBulletPool != null)
+        {
+            _specialBulletPool.Destroy();
+            _specialBulletPool = null;
+        }
+
         if (data.SpecialBullet.BulletPrefab != null)
         {
             // Counts down once per shot; the special bullet fires when it goes below zero.
@@ -219,6 +225,11 @@ public class GunNormalComponent : GunComponent
         {
             _bulletPool.Destroy();
             _bulletPool = null;
+        }
+        if (_specialBulletPool != null)
+        {
+            _specialBulletPool.Destroy();
+            _specialBulletPool = null;
         }
     }
 }
