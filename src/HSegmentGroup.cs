@@ -134,11 +134,14 @@ public class HSegmentGroup
                 return defaultY;
             }
 
-            // Returns the first segment in ascending order that covers x, whatever the point's own
-            // y.
+            // Segments below the point are skipped, so the result is the lowest one at or above y
+            // that covers x.
             for (int i = 0; i < count; ++i)
             {
                 var seg = _segments[i];
+                if (seg.Y < y)
+                    continue;
+
                 if (seg.Contains(x))
                 {
                     return seg.Y;
