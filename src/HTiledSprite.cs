@@ -90,9 +90,8 @@ public class HTiledSprite : SpriteBehaviour
 
         var width1 = _sprite.GetWidth();
         var height1 = _sprite.GetHeight();
-        // The pivot box uses width times count and ignores _space, so with spacing the tiles
-        // extend past it to the right.
-        var totalWidth = width1 * _count;
+        // The pivot box spans all tiles plus the gaps between them.
+        var totalWidth = width1 * _count + _space * (_count - 1);
         var totalHeight = height1;
         var vertices = new Vector3[_count * 4];
         var triangles = new int[_count * 6];
