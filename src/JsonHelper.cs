@@ -1,5 +1,6 @@
 using System.Text;
 using System.Collections.Generic;
+using System.Globalization;
 using System;
 
 /// <summary>
@@ -536,9 +537,9 @@ public class KeyValueList
 
     public void SetFloat(string key, float value)
     {
-        // Uses the current culture, so a decimal comma here would split the value when the list is
-        // serialized.
-        SetValue(key, value.ToString());
+        // Uses the invariant culture, so the decimal point never becomes a comma that would split
+        // the value when the list is serialized.
+        SetValue(key, value.ToString(CultureInfo.InvariantCulture));
     }
 
     public string GetString(string key, string defaultValue = "")
