@@ -75,7 +75,7 @@ public class LevelUpStats : MonoBehaviour
 		DOTween.To(() => easeValue, delegate(int x)
 		{
 			text.text = string.Format(strFormat, x);
-		}, endValue, duration).SetEase(Ease.Linear).SetDelay(delay).OnComplete(delegate
+		}, endValue, duration).SetTarget(base.gameObject).SetEase(Ease.Linear).SetDelay(delay).OnComplete(delegate
 		{
 			onComplete.SafeInvoke();
 		});
@@ -109,7 +109,11 @@ public class LevelUpStats : MonoBehaviour
 	private void OnDestroy()
 	{
 		DOTween.Kill(base.gameObject);
+		DOTween.Kill(base.transform);
+		DOTween.Kill(GetComponent<CanvasGroup>());
 		DOTween.Kill(_txtBase.gameObject);
 		DOTween.Kill(_txtPlus.gameObject);
+		DOTween.Kill(_txtPlus);
+		DOTween.Kill(_txtPlus.transform);
 	}
 }

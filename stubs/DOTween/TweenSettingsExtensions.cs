@@ -46,6 +46,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The target DOTween.Kill(target) finds the tween by.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t._target = target;
+            return t;
+        }
+
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween
         {
             t._autoKill = autoKillOnCompletion;
