@@ -104,6 +104,8 @@ public class LinearDiagonal : Linear
         _deltaX = _dirX * _speed * _cos * Time.deltaTime;
         _deltaY = _speed * _sin * Time.deltaTime;
 
+        var direction = _diagonalDirection;
+
         if (_deltaY < 0)
         {
             // Subtracting the negated step length adds it, so _length grows here as in the
@@ -143,7 +145,7 @@ public class LinearDiagonal : Linear
         var pos = transform.position;
 
         // Down moves along the mirrored vector, so both axes flip together.
-        if(_diagonalDirection == DiagonalDirection.Down)
+        if(direction == DiagonalDirection.Down)
         {
             pos.x -= _deltaX;
             pos.y -= _deltaY;
