@@ -263,7 +263,7 @@ public class LoseGameUI : MonoBehaviour, IKeyEventListener {
 		EnableReviveButtons(true);
 		SoundManager.PlaySound(SoundID.ReviveCountDown, SoundType.Loop);
 		_countDownTouchPanel.OnClick += OnCountDownClick;
-		_doubleTapTime = DoubleTapRate;
+		_doubleTapTime = 0f;
 	}
 
 	private void OnUpdateCountDown() {
