@@ -36,6 +36,8 @@ public class MovementHandler
     public void Stop()
     {
         _movementState = MovementState.Stop;
+        _deltaX = 0f;
+        _deltaY = 0f;
     }
 
     /// <summary>
@@ -117,12 +119,13 @@ public class MovementHandler
     {
         if (_slideDirection == HDirection.Right)
         {
-            // The check uses the position before this frame's delta, so speed still grows on the
+            // The check uses the position before this frame's delta; no speed is added on the
             // frame that stops.
             if (_transform.position.x > _slidePosX)
             {
                 _slideCompleteCB?.Invoke();
                 Stop();
+                return;
             }
 
             _deltaX += _slideSpeed * Time.deltaTime;
@@ -133,6 +136,7 @@ public class MovementHandler
             {
                 _slideCompleteCB?.Invoke();
                 Stop();
+                return;
             }
 
             _deltaX -= _slideSpeed * Time.deltaTime;
