@@ -141,9 +141,10 @@ public class Patrol : Agent
             _owner.TurnAbout();
             if (!TryMove(_owner.Direction, _width))
             {
-                // If neither side of the band is free this recurses with no exit, so with
-                // PatrolRandomSearch off an enemy boxed in on both sides never returns.
-                OnStand();
+                // If neither side of the band is free, wait for the search time and let OnUpdate
+                // turn and try again.
+                _owner.StopMove();
+                _searchTime = _searchAnimLength;
             }
         }
     }
