@@ -115,8 +115,8 @@ public class PlusEffectUI {
             .SetUpdate (true).SetEase (Ease.Linear).OnComplete (delegate {
                 // Second hop lands 1.3 times as far along the same angle.
                 effect.transform.DOJump (startPos + VectorHelper.DegreeToVector2 (angle) * spreadScale * 1.3f, 0.5f, 1, effectDuration * 0.2f)
-                    .SetEase (Ease.Linear).OnComplete (delegate {
-                        effect.transform.DOMove (endPos, effectDuration * 0.5f).SetDelay (effectDuration * 0.1f).SetEase (Ease.Linear).OnComplete (delegate {
+                    .SetUpdate (true).SetEase (Ease.Linear).OnComplete (delegate {
+                        effect.transform.DOMove (endPos, effectDuration * 0.5f).SetDelay (effectDuration * 0.1f).SetUpdate (true).SetEase (Ease.Linear).OnComplete (delegate {
                             // Here the object is destroyed before the callback, the reverse of the
                             // other helpers.
                             Object.Destroy (effect);
