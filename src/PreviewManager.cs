@@ -533,7 +533,7 @@ public class PreviewManager : MonoBehaviour
             .SetEase(Ease.Linear));
 
         sequence.AppendCallback(DoubleJumpPlayerSecondJump);
-        sequence.Append(_player.Transform.DOLocalJump(new Vector3(DoubleJumpPlayerStartPosX + DoubleJumpSecondJumpDeltaX, -DoubleJumpFirstJumpHeight), 300, 1, DoubleJumpSecondJumpDuration)
+        sequence.Append(_player.Transform.DOLocalJump(new Vector3(DoubleJumpPlayerStartPosX + DoubleJumpSecondJumpDeltaX, 0), 300, 1, DoubleJumpSecondJumpDuration)
             .SetEase(Ease.Linear));
 
         sequence.AppendCallback(DoubleJumpPlayerLanding);
