@@ -48,6 +48,7 @@ public class ResourceBar2 : MonoBehaviour
         // the on-screen number waits for the delay.
         _resourceCount += resource;
 
+        _waitForUpdateResourceTween.SafeKill();
         _waitForUpdateResourceTween = DOVirtual.DelayedCall(delay, () =>
         {
             var newDuration = duration;
@@ -82,6 +83,7 @@ public class ResourceBar2 : MonoBehaviour
     {
         _waitForUpdateResourceTween.SafeKill();
         _updateResourceTween.SafeKill();
+        _virtualResourceCount = _resourceCount;
         UpdateResourceText(_resourceCount);
     }
 
