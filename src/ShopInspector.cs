@@ -491,6 +491,8 @@ public class ShopInspector : MonoBehaviour
 			tooltipContent = string.Format(Configs.TextStarPackInspectorPluralFormat, starPack.Value);
 		}
 		
+		_txtMiscContent.text = tooltipContent;
+		
 		TooltipPanel.ShowTooltip(starPack.Name, tooltipContent, target, null);
 	}
 
@@ -668,7 +670,7 @@ public class ShopInspector : MonoBehaviour
 		int airDamageAfter = (int) (PCInfo.Damage * airAttackAfter[0].DamageFactor);
 
 		int groundCritical =
-			PCInfo.CriticalInfo.GetFinal((int) (PCInfo.BaseDamage * airAttackCache.First().DamageFactor));
+			PCInfo.CriticalInfo.GetFinal((int) (PCInfo.BaseDamage * airAttackCache.Last().DamageFactor));
 		int groundCriticalAfter =
 			PCInfo.CriticalInfo.GetFinal((int) (PCInfo.BaseDamage * airAttackAfter.Last().DamageFactor));
 
