@@ -154,6 +154,10 @@ public class ShopOfferButton : ShopBaseButton
 			{
 				img.material	= SingletonScriptableObject<MaterialFactory>.Instance.UIDisabled;
 			}
+			else if (img != null && img.material == SingletonScriptableObject<MaterialFactory>.Instance.UIDisabled)
+			{
+				img.material	= null;
+			}
 
 			if (GamePrefs.OfferState > 0)
 			{
@@ -184,6 +188,11 @@ public class ShopOfferButton : ShopBaseButton
 		// CountDown text
 		if (GamePrefs.OfferState <= 0)
 		{
+			if (_clockBG != null)
+			{
+				_clockBG.transform.parent.SetShow(true);
+			}
+
 			UpdateTimeText();
 
 			return;
