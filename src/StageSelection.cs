@@ -394,12 +394,14 @@ public class StageSelection : SceneBehaviour, IKeyEventListener {
         _levelUpBG = SingletonScriptableObject<PrefabFactory>.Instance.RepeatBG.Create(GameManager.MainCanvas.transform, false);
         _levelUpBG.GetComponent<RepeatBackground>().FadeIn(0.5f);
 
+        int levelUpCoin = 0;
         for (int i = _cacheLevel; i <= level; i++) {
-            _cacheLevelUpCoin += SingletonScriptableObject<PlayerLevelConfig>.Instance.GetLevelData(i).BonusCoin;
+            levelUpCoin += SingletonScriptableObject<PlayerLevelConfig>.Instance.GetLevelData(i).BonusCoin;
         }
+        _cacheLevelUpCoin += levelUpCoin;
 
         // Coins are saved at once; the bar animation in PlayLevelUp only shows them.
-        GamePrefs.Coin += _cacheLevelUpCoin;
+        GamePrefs.Coin += levelUpCoin;
 
         PlayLevelUp();
     }
