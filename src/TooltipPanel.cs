@@ -26,9 +26,9 @@ public class TooltipPanel : MonoBehaviour {
 
 	public void Construct(string title, string content, Transform target, Transform stats = null) {
 		LazyInit();
-		// Asking again for the same target is a no-op, so repeated calls don't restart the pop
-		// animation.
-		if (target == _target) {
+		// Asking again for the same target while shown is a no-op, so repeated calls don't restart
+		// the pop animation.
+		if (target == _target && !_isHidden) {
 			return;
 		}
 		_isHidden = false;
