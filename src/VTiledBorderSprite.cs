@@ -112,8 +112,9 @@ public class VTiledBorderSprite : MeshBehaviour2
 
         ClearQuads();
 
-        // Without a body, height stays 0, so the far cap is placed from left.
+        // Without a body, height stays 0, so the far cap is placed from top.
         float height = 0;
+        float bodyTopExtent = 0;
         float left = 0;
         float top = 0;
         if (_body != null)
@@ -121,7 +122,8 @@ public class VTiledBorderSprite : MeshBehaviour2
             float width = SpriteHelper.GetWidth(_body);
 
             float x = left + _bodyOffset.x;
-            float y = top + _bodyOffset.y + SpriteHelper.GetTopExtent(_body);
+            bodyTopExtent = SpriteHelper.GetTopExtent(_body);
+            float y = top + _bodyOffset.y + bodyTopExtent;
 
             SpriteHelper.GetUVs(_body, out _uv0, out _uv1, out _uv2, out _uv3);
             if (_is2x)
@@ -140,14 +142,14 @@ public class VTiledBorderSprite : MeshBehaviour2
         {
             if (_borderTop || _borderBottom)
             {
-                // Far end of the run. For example, 3 tiles of step 1 put it at left + 3.
-                float right = left + _count*height;
+                // Far end of the run. For example, 3 tiles of step 1 put it at top - 3.
+                float end = top - _count*height;
                 var width = SpriteHelper.GetWidth(_border);
                 var borderHeight = SpriteHelper.GetHeight(_border);
                 var x = _borderOffset.x - SpriteHelper.GetLeftExtent(_border);
                 var leftPos = left + x + _bodyOffset.x;
-                // The body offset x is added to both caps so they follow the body.
-                var rightPos = right - x + _bodyOffset.x;
+                // The body offset is added to both caps so they follow the body.
+                var bottomPos = end + 2 * bodyTopExtent - _borderOffset.y - SpriteHelper.GetTopExtent(_border) + _bodyOffset.y;
                 var topPos = top + _borderOffset.y + SpriteHelper.GetTopExtent(_border) + _bodyOffset.y;
                 var bottom = topPos - borderHeight;
 
@@ -155,10 +157,10 @@ public class VTiledBorderSprite : MeshBehaviour2
                 SpriteHelper.GetUVs(_border, out _uv0, out _uv1, out _uv2, out _uv3);
                 if (_borderTop)
                     AddQuad(leftPos, topPos, leftPos + width, bottom);
-                // The bottom cap is built from rightPos back toward the left, mirroring the top
+                // The bottom cap is built from bottomPos back toward the top, mirroring the top
                 // cap.
                 if (_borderBottom)
-                    AddQuad(rightPos, topPos, rightPos - width, bottom);
+                    AddQuad(leftPos, bottomPos, leftPos + width, bottomPos + borderHeight);
             }
         }
         
