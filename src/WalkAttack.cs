@@ -112,7 +112,7 @@ public class WalkAttack : Agent {
         if (_isAttacking) {
             _attack.OnUpdate();
         } else if (_isJumping) {
-            if (!_isJumpAttacked) {
+            if (!_isJumpAttacked && _data.JumpBullet != null) {
                 float left, top, right, bottom;
                 ExtensionMethods.GetAABB(_owner.transform, _jumpBulletLeft, _jumpBulletTop, _jumpBulletRight, _jumpBulletBottom, out left, out top, out right, out bottom);
                 if (_player.IsOverlap(left, bottom, right, top)) {
