@@ -39,7 +39,7 @@ public class ZoneScroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDr
     {
         // Measured in Start, so children must be in place by then; page width assumes equal-width
         // pages.
-        _pageWidth = _scrollRoot.GetComponent<HorizontalLayoutGroup>().spacing + _scrollRoot.GetComponentInChildren<RectTransform>().rect.width;
+        _pageWidth = _scrollRoot.GetComponent<HorizontalLayoutGroup>().spacing + ((RectTransform)_scrollRoot.GetChild(0)).rect.width;
         _pageCount = _scrollRoot.childCount;
         _totalPageWidth = _pageWidth * (_pageCount - 1);
     }
