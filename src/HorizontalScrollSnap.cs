@@ -50,9 +50,8 @@ public class HorizontalScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
 
     public void Construct()
     {
-        // Page width is spacing plus the width of the first RectTransform found, so pages must
-        // share one width; GetComponentInChildren may return the root itself.
-        _pageWidth = _scrollRoot.GetComponent<HorizontalLayoutGroup>().spacing + _scrollRoot.GetComponentInChildren<RectTransform>().rect.width;
+        // Page width is spacing plus the width of the first page, so pages must share one width.
+        _pageWidth = _scrollRoot.GetComponent<HorizontalLayoutGroup>().spacing + ((RectTransform)_scrollRoot.GetChild(0)).rect.width;
         _pageCount = _scrollRoot.childCount;
         // Leftmost scroll position is -_totalPageWidth; with 3 pages of 1000 it is -2000.
         _totalPageWidth = _pageWidth * (_pageCount - 1);
