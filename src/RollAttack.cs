@@ -207,7 +207,7 @@ public class RollAttack : Agent
 
     private void UpdateRollAttack()
     {
-        if (!_isRollAttacked)
+        if (!_isRollAttacked && _data.RollBullet != null)
         {
             float x1, y1, x2, y2;
             _owner.transform.GetAABB(_rollBulletLeft, _rollBulletTop, _rollBulletRight, _rollBulletBottom, out x1, out y1,
