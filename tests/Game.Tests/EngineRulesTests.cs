@@ -58,6 +58,11 @@ public class EngineRulesTests : GameTest
         Assert.True(reused.activeInHierarchy);
         Assert.Same(parent, reused.transform.parent);
         Assert.Equal(new Vector3(11f, 2f, 0f), reused.transform.position);
+
+        // A copy still in use under a hidden parent is not free: the next one is a new copy.
+        parent.gameObject.SetActive(false);
+        Assert.NotSame(reused, pool.GetObjectRelative(parent));
+        Assert.Equal(2, parent.childCount);
     }
 
     [Fact]

@@ -64,6 +64,40 @@ public class MovementTests : StageBuilder
     }
 
     /// <summary>
+    /// A step down and right that ends past a box's top-left corner is a landing only if the mover
+    /// was still above the top when it came over the box's left side, else a side hit: the
+    /// soldiers' check (ColliderHelper) and the bomb's (CollisionHandler2) agree.
+    /// </summary>
+    [Fact]
+    public void ACornerStepLandsOnlyIfItCameOverTheSideAboveTheTop()
+    {
+        GameObject box = new GameObject("Box", typeof(BoxCollider2D), typeof(CollidableObject));
+        box.transform.position = new Vector3(15f, 15f, 0f);
+        box.GetComponent<BoxCollider2D>().size = new Vector2(10f, 10f);
+        Collider2D boxCollider = box.GetComponent<BoxCollider2D>();
+
+        // The mover's bottom-right corner after the step: it was at y 20.05 over x 10 in the
+        // first step, at y 19.75 in the second.
+        var steps = new[] { (new Vector2(10.05f, 19.9f), new Vector2(0.1f, -0.3f), true), (new Vector2(11f, 18.5f), new Vector2(2f, -2.5f), false) };
+        foreach ((Vector2 corner, Vector2 step, bool lands) in steps)
+        {
+            BoxCollider2D mover = new GameObject("Mover").AddComponent<BoxCollider2D>();
+            mover.size = new Vector2(2f, 2f);
+            mover.transform.position = new Vector3(corner.x - 1f, corner.y + 1f, 0f);
+            Assert.Equal(lands, mover.IsCollideBottom(boxCollider, step.x, step.y));
+
+            CollisionHandler2 handler = new CollisionHandler2(mover) { CollisionListener = new PhysicsMovement2() };
+            float deltaX = step.x, deltaY = step.y;
+            handler.FixPosition(ref deltaX, ref deltaY);
+            handler.OnTriggerEnter(boxCollider);
+            deltaX = 1f;
+            deltaY = -1f;
+            handler.FixPosition(ref deltaX, ref deltaY);
+            Assert.Equal(lands ? new Vector2(1f, 0f) : new Vector2(0f, -1f), new Vector2(deltaX, deltaY));
+        }
+    }
+
+    /// <summary>
     /// Running right into a wall (a box solid on every side) stops the player with its body
     /// against the wall's face; running left goes free again.
     /// </summary>
