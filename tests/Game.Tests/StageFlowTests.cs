@@ -157,16 +157,22 @@ public class StageFlowTests : StageBuilder
     }
 
     [Fact]
-    public void ADoubleTapEndsTheReviveCountdownAndReplayReloadsTheStage()
+    public void ASingleTapKeepsTheReviveCountdownADoubleTapEndsItAndReplayReloadsTheStage()
     {
         OpenHeldStage();
         Player first = Player;
         Player.OnDamaged(Player.Hp, 0, HDirection.Left);
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<LoseGameUI>() != null, 20f), Log);
         LoseGameUI lose = Object.FindObjectOfType<LoseGameUI>();
-        Engine.RunFor(2f);
+        Assert.True(Engine.RunUntil(() => GetField<object>(lose, "_currentState") is object state && state == GetField<object>(lose, "_countDownState"), 5f), Log);
 
+        // A single tap as the countdown begins only drops the fraction of a second.
         TouchPanel panel = GetField<TouchPanel>(lose, "_countDownTouchPanel");
+        panel.OnPointerClick(new PointerEventData(EventSystem.current));
+        Engine.RunFor(1f);
+        Assert.True(GetField<float>(lose, "_timeCountDown") > 8f);
+        Assert.True(GetField<TruckButton>(lose, "_btnPurchaseRevive").Button.interactable);
+
         panel.OnPointerClick(new PointerEventData(EventSystem.current));
         Engine.Step();
         panel.OnPointerClick(new PointerEventData(EventSystem.current));
