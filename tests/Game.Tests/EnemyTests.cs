@@ -33,6 +33,35 @@ public class EnemyTests : StageBuilder
         AssertNoExceptions();
     }
 
+    /// <summary>
+    /// A Wolf set to jump at the player with no jump bullet, which its attack allows, jumps on the
+    /// player without a hit and without an error.
+    /// </summary>
+    [Fact]
+    public void ASoldierJumpingWithoutAJumpBulletLandsOnThePlayerHarmlessly()
+    {
+        OpenStage(() =>
+        {
+            WalkAttackData walk = SingletonScriptableObject<ConfigFactory>.Instance.GetSoldierConfig(EnemyType.Wolf, 1, DifficultType.Normal).WalkAttackData;
+            SetField(walk, "_randomJump", true);
+            SetField(walk, "_jumpParabola", new Parabola2(4f, 1f, 5f));
+            AddSoldier(3f, idle: false);
+        });
+        Engine.RunFor(4f);
+        AssertNoExceptions();
+    }
+
+    /// <summary>A bomb thrown at a target above its arc's peak still flies toward it.</summary>
+    [Fact]
+    public void ABombThrownAboveItsPeakFliesTowardTheTarget()
+    {
+        GameObject bombObject = new GameObject("Bomb", typeof(BoxCollider2D));
+        new GameObject("Render").transform.SetParent(bombObject.transform, false);
+        BombBullet bomb = bombObject.AddComponent<BombBullet>();
+        bomb.Throw(new Vector3(6f, 5f, 0f));
+        Assert.Equal(7.67f, GetField<PhysicsMovement2>(bomb, "_physicsMovement").VelX, 2);
+    }
+
     private static void Attack()
     {
         ControlButton attack = GetField<ControlButton>(SimpleSingleton<MainGameUI>.Instance, "_attackButton");
