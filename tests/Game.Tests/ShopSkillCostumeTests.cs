@@ -288,7 +288,7 @@ public class ShopSkillCostumeTests : ShopTest
     }
 
     [Fact]
-    public void OpensOnTheSkillTabAndSwitchesTabsWithTheInspectorShowingTheSelectedSkill()
+    public void OpensOnTheSkillTabAndSwitchesTabsWithTheInspectorShowingAndThePreviewPlayingTheSelectedSkill()
     {
         OpenShop();
         Assert.Equal(ShopManager.Tab.Skill, Shop.CurrentTab);
@@ -304,6 +304,17 @@ public class ShopSkillCostumeTests : ShopTest
         SkillTile(SkillType.AirAttack).GetComponent<Button>().onClick.Invoke();
         Engine.Step();
         Assert.Equal("REQ LEVEL 2", GetField<Text>(ShopManager.Inspector, "_txtSkillLevel").text);
+
+        // The double jump's preview lands back on the ground it started from.
+        SkillTile(SkillType.DoubleJump).GetComponent<Button>().onClick.Invoke();
+        Transform player = GetField<PreviewEntity>(ShopManager.PreviewManager, "_player").Transform;
+        float lowest = 0f;
+        for (int frame = 0; frame < 180; frame++)
+        {
+            Engine.Step();
+            lowest = Mathf.Min(lowest, player.localPosition.y);
+        }
+        Assert.True(lowest > -1f, lowest.ToString());
     }
 
     [Fact]
