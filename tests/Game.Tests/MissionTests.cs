@@ -43,7 +43,12 @@ public class MissionTests : ProgressSceneTest
         }
         Assert.Contains(",d:3,", GamePrefs.MissionJson);
         StageSelection.Instance.HorizontalScrollSnap.ScrollTo(1);
+
+        // Keys in flight still reach the chest while the game is paused (time scale 0).
+        Assert.True(Engine.RunUntil(() => GetField<int>(StageSelection.Instance, "_waitKey") > 0, 6f));
+        Time.timeScale = 0f;
         Engine.RunFor(6f);
+        Time.timeScale = 1f;
 
         MissionRewardData reward = SingletonScriptableObject<MissionConfig>.Instance.GetReward(MissionLevel.Newbie);
         Assert.Equal(reward.Key, GamePrefs.MissionChestKey);
