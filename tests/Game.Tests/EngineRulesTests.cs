@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J36 (tiled sprite mesh) and the engine and tween rules the jobs rest on.</summary>
+/// <summary>The tiled sprite mesh and the engine and tween rules the jobs rest on.</summary>
 public class EngineRulesTests : GameTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using Mission2.Chest.Reward;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J12-J13: the current mission progressing and paid with chest keys, and the mission chest opening.</summary>
+/// <summary>The current mission progressing and paid with chest keys, and the mission chest opening.</summary>
 public class MissionTests : ProgressSceneTest
 {
     /// <summary>A mission chest reward config of one reward set.</summary>

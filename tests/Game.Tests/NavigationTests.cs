@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J3 intro story, J4 scene change with fade, J5 Back key routing.</summary>
+/// <summary>The intro story, the scene change with its fade, and the Back key's routing.</summary>
 public class NavigationTests : GameTest
 {
     /// <summary>A first launch: start-up runs in the Loading scene until it opens the story.</summary>

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Base of J11-J15: the stage selection scene (StageSelectionSceneTest) with the popups, effects
+/// Base of the progress tests: the stage selection scene (StageSelectionSceneTest) with the popups, effects
 /// and flying icons these jobs open, each prefab holding the references its components read.
 /// </summary>
 public abstract class ProgressSceneTest : StageSelectionSceneTest
@@ -106,7 +106,7 @@ public abstract class ProgressSceneTest : StageSelectionSceneTest
     }
 }
 
-/// <summary>J11: stars raise the player level, with a popup and a bonus per level. J15: the new-character advert, once.</summary>
+/// <summary>Stars raise the player level, with a popup and a bonus per level; the new-character advert, once.</summary>
 public class ProgressTests : ProgressSceneTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J23-J24: paying with coins, gems and the store, and restoring purchases.</summary>
+/// <summary>Paying with coins, gems and the store, and restoring purchases.</summary>
 public class PurchaseTests : ShopGameTest
 {
     private static ShopBuyButton BuyButton(BuyData price, Callback<bool> onBought)

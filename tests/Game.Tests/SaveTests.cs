@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J2: the save kept in PlayerPrefs, merged with the cloud copy, and the rules of the saved data.</summary>
+/// <summary>The save kept in PlayerPrefs, merged with the cloud copy, and the rules of the saved data.</summary>
 public class SaveTests : GameTest
 {
     private string CloudFile => Path.Combine(DataFolder, "cloud", "gamedata.txt");

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>J33-J35 (ads, free gems, analytics) and the service rules they rest on.</summary>
+/// <summary>Ads, free gems and analytics, and the service rules they rest on.</summary>
 public class ServicesTests : GameTest
 {
     private readonly TextWriter _console = Console.Out;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J14: the settings popup toggles music and sound, applied at once and kept for the next run.</summary>
+/// <summary>The settings popup toggles music and sound, applied at once and kept for the next run.</summary>
 public class SettingsTests : ProgressSceneTest
 {
     private static void Toggle<T>() where T : Component

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>J19: select a character in the shop carousel; buy one by IAP.</summary>
+/// <summary>Select a character in the shop carousel; buy one by IAP.</summary>
 public class ShopCharacterTests : ShopTest
 {
     private static Transform Buttons(ShopSelectCharacter carousel, string root) => GetField<Transform>(carousel, root);
@@ -55,7 +55,7 @@ public class ShopCharacterTests : ShopTest
     public void BuyingAHeroByIAPThatTheStoreDeclinesGrantsNothingAndUnlocksTheShop()
     {
         OpenShop();
-        // The stage menu's carousel (J9) holds one buy button for a hero not yet owned.
+        // The stage menu's carousel holds one buy button for a hero not yet owned.
         GameObject prefab = Engine.CreatePrefab("ShopBuyCharacterButton");
         prefab.AddComponent<RectTransform>();
         prefab.AddComponent<Button>();

@@ -214,7 +214,7 @@ public abstract class ShopGameTest : GameTest
     }
 }
 
-/// <summary>J20-J22: the misc tab of the shop, its daily reward and its special offer.</summary>
+/// <summary>The misc tab of the shop, its daily reward and its special offer.</summary>
 public class ShopMiscTests : ShopGameTest
 {
     private static ShopMisc BuildShopMisc()

@@ -101,7 +101,7 @@ public abstract class ShopTest : GameTest
         SetField(factory, "_entityShadowUI", Prefab("EntityShadowUI", typeof(SpriteRenderer)));
         SetField(factory, "_previewLevelDot", Prefab("PreviewLevelDot", typeof(Image)));
         SetField(factory, "_previewButton", Prefab("PreviewButton", typeof(Image), typeof(PreviewButton)));
-        // The daily reward (J21) is not read by these jobs; a hero bought here rerolls the special offer (J22).
+        // The daily reward is not read by these jobs; a hero bought here rerolls the special offer.
         SetField(factory, "_shopDailyRewardButton", Prefab("ShopDailyRewardButton", typeof(ShopBaseButton)));
 
         GameObject tooltip = Prefab("ShopTooltipButton", typeof(Image), typeof(Button));
@@ -211,8 +211,8 @@ public abstract class ShopTest : GameTest
         HorizontalScrollSnap snap = Build<HorizontalScrollSnap>(scroller, ("_scrollRoot", (RectTransform)pages.transform));
         snap.Construct();
 
-        // StageSelection's own start (zones, bars, missions) belongs to J6; the shop reads only its
-        // instance, its page scroller and its UI lock.
+        // StageSelection's own start (zones, bars, missions) belongs to the zone map tests; the
+        // shop reads only its instance, its page scroller and its UI lock.
         GameObject selectionObject = Ui("StageSelection", canvas.transform);
         selectionObject.SetActive(false);
         StageSelection selection = Add<StageSelection>(selectionObject, ("_horizontalScrollSnap", snap), ("_ignoreRaycast", Raycast));
@@ -269,7 +269,7 @@ public abstract class ShopTest : GameTest
     protected static T Under<T>(Component tile) where T : Component => tile.GetComponentInChildren<T>();
 }
 
-/// <summary>J16 shop tabs and inspector, J17 skill upgrades, J18 costumes.</summary>
+/// <summary>The shop's tabs and inspector, skill upgrades and costumes.</summary>
 public class ShopSkillCostumeTests : ShopTest
 {
     private ShopSkillButton SkillTile(SkillType skill) => SkillContent.GetComponentsInChildren<ShopSkillButton>()[(int)skill];

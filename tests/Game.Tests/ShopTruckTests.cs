@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J28: the in-stage shop truck.</summary>
+/// <summary>The in-stage shop truck.</summary>
 public class ShopTruckTests : StageBuilder
 {
     private static GameObject Prefab(string name)
@@ -122,7 +122,7 @@ public class ShopTruckTests : StageBuilder
     }
 
     /// <summary>
-    /// J28: walking into the truck opens the shop; the HP product (the 10 HP item at 100 coins)
+    /// Walking into the truck opens the shop; the HP product (the 10 HP item at 100 coins)
     /// takes the coins and, once its trail reaches the HP bar, gives the HP back; closing the shop
     /// resumes the game.
     /// </summary>

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shared set-up of a stage scene for the stage tests: runs the real start-up (J1), then opens a
+/// Shared set-up of a stage scene for the stage tests: runs the real start-up, then opens a
 /// stage through StageSelection.PlayStage with the smallest scene MainGame, MainGameUI, Stage and
 /// PlayerSpawner read (camera, HUD canvas, one area with a wave, a platform) and the prefabs they
 /// create. Tests add their own objects to the area through the fill callback.

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J29-J32: pause, win, death and revive, and the ads chest in a stage scene.</summary>
+/// <summary>Pause, win, death and revive, and the ads chest in a stage scene.</summary>
 public class StageFlowTests : StageBuilder
 {
     /// <summary>

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J9-J10: the stage menu starts a stage with the chosen hero and boosters, or continues a checkpoint.</summary>
+/// <summary>The stage menu starts a stage with the chosen hero and boosters, or continues a checkpoint.</summary>
 public class StageMenuTests : StageSelectionSceneTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>J25-J28: playing a stage.</summary>
+/// <summary>Playing a stage.</summary>
 public class StagePlayTests : StageBuilder
 {
     private ControlButton Button(string name)
@@ -21,7 +21,7 @@ public class StagePlayTests : StageBuilder
     }
 
     /// <summary>
-    /// J25: the player runs right, jumps onto a ledge and lands on it, then attacks the soldier
+    /// The player runs right, jumps onto a ledge and lands on it, then attacks the soldier
     /// standing there until it dies and EnemyDied is broadcast.
     /// </summary>
     [Fact]
@@ -86,7 +86,7 @@ public class StagePlayTests : StageBuilder
     }
 
     /// <summary>
-    /// J26: running right picks up a coin, an HP item (the player is hurt), a star and a secret
+    /// Running right picks up a coin, an HP item (the player is hurt), a star and a secret
     /// item that spreads three coins; running back picks those up; coins are counted by MainGame
     /// and saved through GamePrefs.
     /// </summary>
@@ -135,7 +135,7 @@ public class StagePlayTests : StageBuilder
     }
 
     /// <summary>
-    /// J27: with "remove ads" bought through an approved purchase, walking through the area's
+    /// With "remove ads" bought through an approved purchase, walking through the area's
     /// checkpoint saves the area, HP and stage, and shows "Saved" without pausing for an ad.
     /// </summary>
     [Fact]

@@ -279,7 +279,7 @@ public abstract class StageSelectionSceneTest : GameTest
     }
 }
 
-/// <summary>J6-J8: the zone map, the reveal of a new stage or zone, and buying a zone for gems.</summary>
+/// <summary>The zone map, the reveal of a new stage or zone, and buying a zone for gems.</summary>
 public class StageSelectionTests : StageSelectionSceneTest
 {
     [Fact]

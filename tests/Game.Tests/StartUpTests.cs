@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>J1: the Loading scene preloads the data, starts the services, loads the save and routes.</summary>
+/// <summary>The Loading scene preloads the data, starts the services, loads the save and routes.</summary>
 public class StartUpTests : GameTest
 {
     [Fact]
