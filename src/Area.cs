@@ -94,7 +94,7 @@ public class Area : MonoBehaviour {
     }
 
     /// <summary>
-    /// Assumes OnEnter found both Start and Children; a missing one is dereferenced here.
+    /// Start and Children are optional: SetShow does nothing on a missing one.
     /// </summary>
     void OnStart() {
         _start.SetShow(false);
