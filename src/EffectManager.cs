@@ -371,8 +371,6 @@ public static class EffectManager
 
             _mapOverlayFlashTween = DOTween.Sequence();
             _mapOverlayFlashTween.Append(spriteRenderer.DOFade(1f, FlashInDuration));
-
-            spriteRenderer.color = new Color(1f, 1f, 1f, 0f);
             _mapOverlayFlashTween.Append(spriteRenderer.DOFade(0f, FlashOutDuration));
             _mapOverlayFlashTween.SetAutoKill(false);
             _mapOverlayFlashTween.OnComplete(() =>
