@@ -129,8 +129,7 @@ namespace DG.Tweening
 
         private static T Targeted<T>(object target, T tween) where T : Tween
         {
-            tween._target = target;
-            return tween;
+            return tween.SetTarget(target);
         }
 
         /// <summary>Moves x (or y) alone; the other axes keep whatever they hold at each step.</summary>
