@@ -92,14 +92,11 @@ public static class BulletManager
         return bullet.gameObject;
     }
 
-    /// <summary>
-    /// The destination is not used; the bomb always takes the fixed throw velocity.
-    /// </summary>
     public static void CreateThrowBombBullet(GameObject prefab, Vector3 position, Entity owner, HDirection direction, Vector3 throwDestination)
     {
         var bullet = prefab.Create((Transform)null, position).GetComponent<BombBullet>();
         bullet.Init(owner, direction);
-        bullet.Throw();
+        bullet.Throw(throwDestination);
     }
 
 

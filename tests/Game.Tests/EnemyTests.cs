@@ -51,15 +51,29 @@ public class EnemyTests : StageBuilder
         AssertNoExceptions();
     }
 
-    /// <summary>A bomb thrown at a target above its arc's peak still flies toward it.</summary>
+    /// <summary>
+    /// A bomb thrown as an enemy's attack throws it flies toward the destination handed on: twice
+    /// as fast to a target twice as far, and still toward a target above its arc's peak.
+    /// </summary>
     [Fact]
-    public void ABombThrownAboveItsPeakFliesTowardTheTarget()
+    public void AThrownBombFliesTowardItsDestinationEvenAboveItsPeak()
     {
-        GameObject bombObject = new GameObject("Bomb", typeof(BoxCollider2D));
-        new GameObject("Render").transform.SetParent(bombObject.transform, false);
-        BombBullet bomb = bombObject.AddComponent<BombBullet>();
-        bomb.Throw(new Vector3(6f, 5f, 0f));
-        Assert.Equal(7.67f, GetField<PhysicsMovement2>(bomb, "_physicsMovement").VelX, 2);
+        GameObject prefab = Engine.CreatePrefab("Bomb");
+        prefab.AddComponent<BoxCollider2D>();
+        new GameObject("Render").transform.SetParent(prefab.transform, false);
+        prefab.AddComponent<BombBullet>();
+        float near = ThrownVelX(new Vector3(3f, 0f, 0f));
+        Assert.True(near > 0f);
+        Assert.Equal(2 * near, ThrownVelX(new Vector3(6f, 0f, 0f)), 3);
+        Assert.Equal(7.67f, ThrownVelX(new Vector3(6f, 5f, 0f)), 2);
+
+        float ThrownVelX(Vector3 destination)
+        {
+            BulletManager.CreateThrowBombBullet(prefab, Vector3.zero, null, HDirection.Right, destination);
+            BombBullet bomb = Object.FindObjectOfType<BombBullet>();
+            Object.DestroyImmediate(bomb.gameObject);
+            return GetField<PhysicsMovement2>(bomb, "_physicsMovement").VelX;
+        }
     }
 
     private static void Attack()
