@@ -51,13 +51,13 @@ public class LevelUpPopup2 : PopupBehaviour
 
         // add stats
         if (HP_Plus > 0)
-            this.AddLevelUpStats(ShopInspectorStatsType.HP, config.GetHP(level), HP_Plus, ref delay);
+            this.AddLevelUpStats(ShopInspectorStatsType.HP, config.GetHP(previousLevel), HP_Plus, ref delay);
 
         if (Configs.IsSkillUnlockUse(GamePrefs.SpecialSkillLevel) && Mana_Plus > 0)
-            this.AddLevelUpStats(ShopInspectorStatsType.Mana, config.GetMana(level), Mana_Plus, ref delay);
+            this.AddLevelUpStats(ShopInspectorStatsType.Mana, config.GetMana(previousLevel), Mana_Plus, ref delay);
 
         if (Dmg_Plus > 0)
-            this.AddLevelUpStats(ShopInspectorStatsType.Damage, config.GetDamage(level), Dmg_Plus, ref delay);
+            this.AddLevelUpStats(ShopInspectorStatsType.Damage, config.GetDamage(previousLevel), Dmg_Plus, ref delay);
 
         this._txtPreviousLevel.text = previousLevel.ToString();
         this._txtLevel.text = level.ToString();

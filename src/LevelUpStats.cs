@@ -95,8 +95,7 @@ public class LevelUpStats : MonoBehaviour
 
 	private void PlayPlusBack(float delay)
 	{
-		// This fade has no delay, so it starts at once even when a delay is passed in.
-		_txtPlus.DOFade(0f, PlusBackDuration).SetEase(Ease.Linear);
+		_txtPlus.DOFade(0f, PlusBackDuration).SetDelay(delay).SetEase(Ease.Linear);
 		_txtPlus.transform.DOLocalMoveX(base.transform.localPosition.x - 30f, PlusBackDuration).SetDelay(delay).SetEase(Ease.Linear).OnComplete(delegate
 		{
 			// The base text shows the summed value only after the plus label has slid over.

@@ -132,15 +132,23 @@ public class ProgressTests : ProgressSceneTest
         Assert.Equal(coin + config.GetBonus(4), GamePrefs.Coin);
         ClosePopups(4, 4);
 
-        static void ClosePopups(int first, int last)
+        // Each stat row counts up to the previous level's value, and its plus label slides onto it
+        // after the row's delay, leaving the new level's value: the HP row first, damage last.
+        void ClosePopups(int first, int last)
         {
             for (int level = first; level <= last; level++)
             {
                 LevelUpPopup2 popup = UnityEngine.Object.FindObjectOfType<LevelUpPopup2>();
                 Assert.Equal(level.ToString(), GetField<Text>(popup, "_txtLevel").text);
                 Engine.RunFor(4f);
+                var rows = GetField<System.Collections.Generic.List<LevelUpStats>>(popup, "_stats");
+                Assert.Equal(config.GetHP(level - 1).ToString(), GetField<Text>(rows[0], "_txtBase").text);
                 popup.Close();
-                Engine.RunFor(1f);
+                Engine.RunFor(0.5f);
+                Assert.True(GetField<Text>(rows[rows.Count - 1], "_txtPlus").color.a > 0f);
+                Engine.RunFor(0.5f);
+                Assert.Equal(config.GetHP(level).ToString(), GetField<Text>(rows[0], "_txtBase").text);
+                Assert.Equal(config.GetDamage(level).ToString(), GetField<Text>(rows[rows.Count - 1], "_txtBase").text);
                 popup.Close();
                 Engine.RunFor(1f);
                 Assert.True(popup == null);
