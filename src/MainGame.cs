@@ -840,7 +840,8 @@ public class MainGame : SceneBehaviour
 					}
 					else if(item.ItemType == ItemType.Gem)
 					{
-						item.Collect();
+						if(item.Collect())
+							GamePrefs.Gem += item.Value;
 					}
 				}
 			}

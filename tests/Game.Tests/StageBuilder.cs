@@ -78,8 +78,10 @@ public abstract class StageBuilder : GameTest
         PrefabFactory prefabs = SingletonScriptableObject<PrefabFactory>.Instance;
         SetField(prefabs, "_alex", MakePlayerPrefab());
         SetField(prefabs, "_enemyNavigation", MakeEnemyNavigationPrefab());
-        SetField(prefabs, "_coinBar", MakeCurrencyBarPrefab("CoinBar"));
-        SetField(prefabs, "_gemBar", MakeCurrencyBarPrefab("GemBar"));
+        SetField(prefabs, "_coinBar", MakeCurrencyBarPrefab<CoinBar>("CoinBar"));
+        SetField(prefabs, "_gemBar", MakeCurrencyBarPrefab<GemBar>("GemBar"));
+        SetField(prefabs, "_coinPlusObj", Engine.CreatePrefab("CoinPlus"));
+        SetField(prefabs, "_gemPlusObj", Engine.CreatePrefab("GemPlus"));
         GameObject shadow = Engine.CreatePrefab("EntityShadow");
         shadow.AddComponent<SpriteRenderer>();
         shadow.AddComponent<EntityShadow>();
@@ -245,6 +247,15 @@ public abstract class StageBuilder : GameTest
         return Build<EnemySpawner>(spawner, ("_enemyType", EnemyType.Wolf), ("_bool2", idle));
     }
 
+    /// <summary>An item spawner of the area, putting a level 1 item in the scene at x, just above the ground.</summary>
+    protected void AddItem(ItemType type, float x)
+    {
+        GameObject spawner = new GameObject(type + "Spawner");
+        spawner.transform.SetParent(AreaChildren, false);
+        spawner.transform.position = new Vector3(x, GroundTop + 0.3f, 0f);
+        Build<ItemSpawner>(spawner, ("_itemType", type), ("_level", 1));
+    }
+
     private static GameObject MakeEnemyNavigationPrefab()
     {
         GameObject prefab = Engine.CreatePrefab("EnemyNavigation");
@@ -255,14 +266,14 @@ public abstract class StageBuilder : GameTest
         return prefab;
     }
 
-    private static GameObject MakeCurrencyBarPrefab(string name)
+    private static GameObject MakeCurrencyBarPrefab<T>(string name) where T : CurrencyBar
     {
         GameObject prefab = Engine.CreatePrefab(name);
         prefab.AddComponent<RectTransform>();
         prefab.AddComponent<Button>();
         Image background = UI("BG", prefab.transform).AddComponent<Image>();
         Text text = UI("Text", prefab.transform).AddComponent<Text>();
-        CurrencyBar bar = prefab.AddComponent<CurrencyBar>();
+        T bar = prefab.AddComponent<T>();
         SetField(bar, "_imgBarBG", background);
         SetField(bar, "_txtResource", text);
         SetField(bar, "_plusIcon", UI("Plus", prefab.transform));

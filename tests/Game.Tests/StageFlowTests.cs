@@ -105,14 +105,21 @@ public class StageFlowTests : StageBuilder
     public void WinningTheFirstStageSavesItsStarTheUnlockAndBonusCoinsThenShowsTheResult()
     {
         // The area starts once the player walks into its Start; its only wave has no spawner, so
-        // the stage is won at once. A star lies on the way.
-        OpenHeldStage(() => StagePrefabs.AddStar(new Vector3(1.5f, GroundTop + 0.8f, 0f)), 3f);
+        // the stage is won at once. A star lies on the way; a gem still on screen at the win is
+        // collected and saved.
+        OpenHeldStage(() =>
+        {
+            StagePrefabs.AddStar(new Vector3(1.5f, GroundTop + 0.8f, 0f));
+            AddItem(ItemType.Gem, 5f);
+        }, 3f);
+        int gems = GamePrefs.Gem + SingletonScriptableObject<ItemConfig>.Instance.Gem.Value;
         ControlButton right = GetField<ControlButton>(SimpleSingleton<MainGameUI>.Instance, "_rightButton");
         right.OnPointerDown(new PointerEventData(EventSystem.current));
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WinTruckMarker>() != null, 20f), Log);
         right.OnPointerUp(new PointerEventData(EventSystem.current));
         int coins = GamePrefs.Coin;
         Assert.True(coins > MainGame.Instance.LastPCMoney);
+        Assert.Equal(gems, GamePrefs.Gem);
         AssertNoExceptions();
 
         // The next launch reads the save: the shop is open, so it goes to the stage selection.
@@ -121,6 +128,7 @@ public class StageFlowTests : StageBuilder
         Assert.Equal(1, StageDataManager.GetStageData(1, 1).StarCount);
         Assert.True(StageDataManager.GetStageData(1, 2).IsUnlocked);
         Assert.Equal(coins, GamePrefs.Coin);
+        Assert.Equal(gems, GamePrefs.Gem);
     }
 
     [Fact]

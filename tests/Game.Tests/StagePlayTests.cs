@@ -60,15 +60,6 @@ public class StagePlayTests : StageBuilder
         AssertNoExceptions();
     }
 
-    /// <summary>An item spawner of the area, putting a level 1 item in the scene at x, just above the ground.</summary>
-    private void AddItem(ItemType type, float x)
-    {
-        GameObject spawner = new GameObject(type + "Spawner");
-        spawner.transform.SetParent(AreaChildren, false);
-        spawner.transform.position = new Vector3(x, GroundTop + 0.3f, 0f);
-        Build<ItemSpawner>(spawner, ("_itemType", type), ("_level", 1));
-    }
-
     private static GameObject StarCollectPopupPrefab()
     {
         GameObject prefab = Engine.CreatePrefab("StarCollectPopup");
