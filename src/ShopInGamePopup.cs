@@ -155,6 +155,11 @@ public class ShopInGamePopup : PopupBehaviour
             case BuyType.Gem:
                 // The reward flies from the product icon's position.
                 Manager.AddGemPos(_adsRewardData.Gem, _adsProductTransform.GetChild(0).transform.position);
+                if (StageDataManager.GetCurrentCheckpoint() != null)
+                {
+                    StageDataManager.GetCurrentCheckpoint().WatchAdsGem = true;
+                    StageDataManager.SaveCheckpoint();
+                }
                 break;
             case BuyType.Coin:
                 Manager.AddCoinPos(_adsRewardData.Coin, _adsProductTransform.GetChild(0).transform.position);

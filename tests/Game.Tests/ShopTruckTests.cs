@@ -82,10 +82,10 @@ public class ShopTruckTests : StageBuilder
     }
 
     /// <summary>
-    /// Opens a stage with a shop truck spawner at x = 2, hurts the player by 10 HP, gives it coins
-    /// and no gems, then walks right into the truck until the shop popup is open.
+    /// Opens a stage with a shop truck spawner at x = 2, hurts the player by the given HP (10 unless
+    /// said), gives it coins and no gems, then walks right into the truck until the shop popup is open.
     /// </summary>
-    private ShopInGamePopup WalkIntoTheTruck(int coins)
+    private ShopInGamePopup WalkIntoTheTruck(int coins, int hurt = 10)
     {
         OpenStage(() =>
         {
@@ -103,7 +103,7 @@ public class ShopTruckTests : StageBuilder
             spawner.transform.position = new Vector3(2.5f, GroundTop, 0f);
             spawner.AddComponent<ShopSpawner>();
         });
-        Player.HPCmp.Count -= 10;
+        Player.HPCmp.Count -= hurt;
         GamePrefs.Coin = coins;
         GamePrefs.Gem = 0;
 
@@ -166,6 +166,33 @@ public class ShopTruckTests : StageBuilder
         Assert.Equal(50, GamePrefs.Coin);
         Assert.Equal(hp, Player.Hp);
         Assert.NotNull(HpBuyButton(popup));
+        AssertNoExceptions();
+    }
+
+    /// <summary>
+    /// With nothing to refill, the truck's video gives gems; once watched at this checkpoint, the
+    /// checkpoint keeps it, and the next visit's video gives twice the stage's ad coins instead.
+    /// </summary>
+    [Fact]
+    public void AfterTheGemVideoAtACheckpointTheTrucksVideoGivesDoubleCoins()
+    {
+        ShopInGamePopup popup = WalkIntoTheTruck(0, 0);
+        ShopInGameStageData stageData = SingletonScriptableObject<ShopInGameConfig>.Instance.GetShopInGameStageData(GamePrefs.CurrentZone, GamePrefs.CurrentStage);
+        Assert.Equal(BuyType.Gem, GetField<BuyData>(popup, "_adsRewardData").Type);
+        StageDataManager.SetCheckpoint(GamePrefs.CurrentZone, GamePrefs.CurrentStage, 1, 0, Player.Hp, Player.Hp,
+            0, 0, 0, 0, false, 0, 0, GamePrefs.PlayerType);
+
+        AdsStandIn.SetNextAd(true, AdsStandIn.Result.Finished);
+        GetField<Transform>(popup, "_adsProductTransform").GetComponentInChildren<Button>().onClick.Invoke();
+        Assert.True(Engine.RunUntil(() => GamePrefs.Gem == stageData.AdsGem, 3f), Log);
+        GetField<Button>(popup, "_btnClose").onClick.Invoke();
+        Engine.RunFor(1f);
+        Assert.True(popup == null);
+
+        SimpleSingleton<MainGameUI>.Instance.OpenShopInGamePopup(null);
+        BuyData reward = GetField<BuyData>(Object.FindObjectOfType<ShopInGamePopup>(), "_adsRewardData");
+        Assert.Equal(BuyType.Coin, reward.Type);
+        Assert.Equal(2 * stageData.AdsCoin, reward.Coin);
         AssertNoExceptions();
     }
 }
