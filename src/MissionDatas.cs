@@ -80,7 +80,7 @@ public class MissionData
 
     /// <summary>
     /// A mission is unlocked once the furthest zone and stage reached pass its threshold, or once
-    /// the ability it needs is available. Any target not listed, such as a discovery of SecretArea,
+    /// the ability it needs is available. Any target not listed, such as a discovery of SecretItem,
     /// falls through to false.
     /// </summary>
     public bool IsUnlocked()
@@ -144,9 +144,8 @@ public class MissionData
         else if (_action == MissionAction.Discover)
         {
             DiscoveryTarget target = DiscoveryTarget;
-            // With the Discover action, the None target has its own stage threshold here, unlike
-            // the other actions, where None is always unlocked.
-            if (target == DiscoveryTarget.None) return IsEqualOrGreaterThan(maxZone, maxStage, 1, 2);
+            // Secret areas are discovered from stage 1-2 on.
+            if (target == DiscoveryTarget.SecretArea) return IsEqualOrGreaterThan(maxZone, maxStage, 1, 2);
             if (target == DiscoveryTarget.SecretItem)
             {
                 return false;

@@ -57,6 +57,18 @@ public class MissionTests : ProgressSceneTest
         Assert.Equal(MissionManager.CurrentMission.Serialize(), GamePrefs.MissionJson);
     }
 
+    /// <summary>A mission to discover a secret area is offered once stage 1-2 is reached, not before.</summary>
+    [Fact]
+    public void ASecretAreaMissionUnlocksAtStageOneTwo()
+    {
+        Seed(1);
+        Launch();
+        MissionData secretArea = new MissionData(MissionAction.Discover, (int)DiscoveryTarget.SecretArea, 1, MissionLevel.Newbie);
+        Assert.False(secretArea.IsUnlocked());
+        StageDataManager.UnlockToStage(1, 2);
+        Assert.True(secretArea.IsUnlocked());
+    }
+
     [Fact]
     public void ALockedChestRefusesTheKeysOfACompletedMission()
     {
