@@ -669,15 +669,14 @@ public class Gorilla : Boss, ICollisionListener {
         // 0.3 jokes on rolls 0..29.
         int jokeLucky = UnityEngine.Random.Range(0, 100 + 1);
         if(jokeLucky < _config.JokeChance * 100 && !_joked) {
-            // _joked is set on both branches, so a joke can only happen on the first stand after
-            // spawn.
+            // _joked is cleared on the other branch, so a joke never follows a joke.
             _joked = true;
             // Changing state from inside Enter works because ChangeState assigns _currentState
             // before calling Enter; the stand Enter then finishes with the joke state already
             // current.
             ChangeState(_jokeState);
         } else {
-            _joked = true;
+            _joked = false;
             if(AnimationTrigger != HashDictionary.Stand) {
                 AnimationTrigger = HashDictionary.Stand;
             }
