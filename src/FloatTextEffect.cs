@@ -63,7 +63,7 @@ public class FloatTextEffect : MonoBehaviour
         // push.
         if ((distance = Vector3.Distance(spawnPos, LastSpawnPos)) < SingletonScriptableObject<EffectConfig>.Instance.EvadeLastPosRange)
         {
-            spawnPos += (spawnPos - LastSpawnPos) * (SingletonScriptableObject<EffectConfig>.Instance.EvadeLastPosRange - distance);
+            spawnPos += (spawnPos - LastSpawnPos).normalized * (SingletonScriptableObject<EffectConfig>.Instance.EvadeLastPosRange - distance);
         }
 
         LastSpawnPos = spawnPos;
