@@ -27,9 +27,7 @@ public class FallHelper
 
     public bool Update(float deltaTime)
     {
-        // Acceleration is scaled by deltaTime squared, not deltaTime, so the speed-up depends on
-        // frame length.
-        _speed += _acc * deltaTime * deltaTime;
+        _speed += _acc * deltaTime;
 
         Vector3 position = _target.position;
         position.y -= _speed * deltaTime;
