@@ -1084,7 +1084,7 @@ public class PreviewManager : MonoBehaviour
             sequence.AppendCallback(HoldThrowEnemyFall);
         }
 
-        sequence.Append(_wolf1Transform.DOLocalJump(new Vector3(50, -130), 10, 1, HoldThrowOnAirDuration)
+        sequence.Append(_wolf1Transform.DOLocalJump(new Vector3(50, 0), 10, 1, HoldThrowOnAirDuration)
             .SetEase(Ease.Linear));
 
         if (_holdThrowSlide)
@@ -1699,7 +1699,7 @@ public class PreviewManager : MonoBehaviour
 
         // The bullet rotates to face its direction of travel each frame, using the change in
         // position since the previous update.
-        Vector3 lastPos = bulletTransform.localPosition;
+        Vector3 lastPos = bulletTransform.position;
 
         var tweenParam = new TweenParams()
             .SetEase(Ease.Linear)
