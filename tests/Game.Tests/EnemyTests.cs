@@ -24,6 +24,8 @@ public class EnemyTests : StageBuilder
 
         Attack();
         Assert.True(soldier.Hp < hp);
+        Attack();
+        Assert.Equal(2, GetField<int>(GetField<object>(Player, "_groundAttackAgent"), "_hitCount"));
         for (int i = 0; i < 30 && died == null; i++)
         {
             Attack();

@@ -141,8 +141,7 @@ namespace Cydavia.Entity.PC {
         public override void OnEnter() {
             base.OnEnter();
             _player.StopMove();
-            // _isHitEnemy survives between entries only when the exit did not clear it; OnExit
-            // resets it, so it is set again after the exit when a hit lands.
+            // _isHitEnemy survives the exit, so a hit landed in the last swing carries the combo on.
             if (_isHitEnemy) {
                 _isHitEnemy = false;
                 _hitCount = GetNextHit(_hitCount);
@@ -229,12 +228,7 @@ namespace Cydavia.Entity.PC {
             return false;
         }
 
-        /// <summary>
-        /// Clearing the hit flag here means only a hit landing after exit, such as from a bullet
-        /// still running, carries the combo on.
-        /// </summary>
         public override void OnExit() {
-            _isHitEnemy = false;
             _damagedColliders.Clear();
             _player.DestroyEffect(_attackEffect);
             base.OnExit();
