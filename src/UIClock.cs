@@ -51,10 +51,10 @@ public class UIClock : MonoBehaviour {
 	}
 
 	private void OnDisable() {
-		// Restart rewinds the sequence; disabling and enabling again begins a fresh wait before
-		// the next tick.
-		_handTween.Pause();
+		// Restart rewinds the sequence and Pause holds it there; disabling and enabling again
+		// begins a fresh wait before the next tick.
 		_handTween.Restart();
+		_handTween.Pause();
 	}
 
 	private void OnDestroy() {

@@ -336,6 +336,12 @@ public class ShopMiscTests : ShopGameTest
         Assert.False(collect.activeSelf);
         Engine.RunFor(2f);
         Assert.True(collect.activeSelf);
+
+        // The hidden clock stays still.
+        Transform hand = button.GetComponentInChildren<UIClock>(true).transform.GetChild(0);
+        Quaternion still = hand.localRotation;
+        Engine.RunFor(1f);
+        Assert.Equal(still, hand.localRotation);
     }
 
     private static ShopOfferButton Offer()
