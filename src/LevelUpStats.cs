@@ -96,7 +96,7 @@ public class LevelUpStats : MonoBehaviour
 	private void PlayPlusBack(float delay)
 	{
 		_txtPlus.DOFade(0f, PlusBackDuration).SetDelay(delay).SetEase(Ease.Linear);
-		_txtPlus.transform.DOLocalMoveX(base.transform.localPosition.x - 30f, PlusBackDuration).SetDelay(delay).SetEase(Ease.Linear).OnComplete(delegate
+		_txtPlus.transform.DOLocalMoveX(_txtPlus.transform.localPosition.x - 30f, PlusBackDuration).SetDelay(delay).SetEase(Ease.Linear).OnComplete(delegate
 		{
 			// The base text shows the summed value only after the plus label has slid over.
 			_txtBase.text = (_plus + _base).ToString();

@@ -27,7 +27,9 @@ public abstract class ProgressSceneTest : StageSelectionSceneTest
             Node("Row", statsRoot);
         }
         SetPrefab("_levelUpPopup", levelUp);
-        SetPrefab("_levelUpStats", Filled("LevelUpStats", typeof(LevelUpStats), typeof(CanvasGroup)));
+        GameObject statsRow = Filled("LevelUpStats", typeof(LevelUpStats), typeof(CanvasGroup));
+        GetField<Text>(statsRow.GetComponent<LevelUpStats>(), "_txtPlus").transform.localPosition = new Vector3(60f, 0f, 0f);
+        SetPrefab("_levelUpStats", statsRow);
         foreach (ShopInspectorStatsData stats in GetField<ShopInspectorStatsData[]>(SingletonScriptableObject<ShopConfig>.Instance, "_inspectorStatsDatas"))
         {
             SetField(stats, "_icon", Prefab("StatsIcon"));
@@ -132,8 +134,8 @@ public class ProgressTests : ProgressSceneTest
         Assert.Equal(coin + config.GetBonus(4), GamePrefs.Coin);
         ClosePopups(4, 4);
 
-        // Each stat row counts up to the previous level's value, and its plus label slides onto it
-        // after the row's delay, leaving the new level's value: the HP row first, damage last.
+        // Each stat row counts up to the previous level's value, and its plus label slides 30 left onto
+        // it after the row's delay, leaving the new level's value: the HP row first, damage last.
         void ClosePopups(int first, int last)
         {
             for (int level = first; level <= last; level++)
@@ -149,6 +151,7 @@ public class ProgressTests : ProgressSceneTest
                 Engine.RunFor(0.5f);
                 Assert.Equal(config.GetHP(level).ToString(), GetField<Text>(rows[0], "_txtBase").text);
                 Assert.Equal(config.GetDamage(level).ToString(), GetField<Text>(rows[rows.Count - 1], "_txtBase").text);
+                Assert.Equal(30f, GetField<Text>(rows[0], "_txtPlus").transform.localPosition.x, 3);
                 popup.Close();
                 Engine.RunFor(1f);
                 Assert.True(popup == null);
